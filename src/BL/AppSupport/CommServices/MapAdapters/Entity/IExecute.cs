@@ -1,0 +1,7 @@
+namespace Encore.BL.Entity
+{
+    public interface IExecute
+    {
+        void Execute();
+    }
+}
