@@ -17,13 +17,13 @@ namespace Encore.BL.Entity
     using Encore.BulkImport;
 
     using Encore.BL.Infrastructure;
-    using Encore.Resources.Culture;
     using Microsoft.Practices.EnterpriseLibrary.Validation;
 
     using Encore.DI;
     using Encore.BL.Validation.Interface;
     using Encore.DataContainers.Insurance;
     using Encore.DataContainers.BusinessUnits;
+    using Physician = Encore.DataContainers.People.Physician;
 
     /// <summary>
     /// Patient Data Container to Encore Domain Object mapper.

@@ -141,7 +141,7 @@ namespace Encore.BL.Entity
                         _allDownloadRxLinksSuccessful = false;
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     Log.LogError("Error adding download prescription link - " + ErrorInformation.Get(serverIdentity, EntityType.Download, dwLink.DownloadGUID.ToString().Trim()), e, e.GetType());
                     _allDownloadRxLinksSuccessful = false;

@@ -21,6 +21,7 @@ using System.Threading;
 using Encore.Logger;
 using Encore.EDI.DataContainers;
 using Encore.EDI.DataContainers.Types.Interaction;
+using InteractionTypes = Encore.DataContainers.InteractionTypes;
 using Encore.DataContainers;
 using Encore.DataContainers.People;
 using Encore.DataContainers.Prescription;
@@ -136,7 +137,7 @@ namespace Encore.BL.Entity
 
                                         patientRecalcMethod.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
                                     }
-                                    catch (Exception exception)
+                                    catch (System.Exception exception)
                                     {
                                         Log.LogError("Error converting device prescription.   CompanyID: " + companyId.ToString() + ",PatientID: " + patientID.ToString() + ", Prescription Entity ID: " + prescriptionContainer.EntityId, exception, MethodInfo.GetCurrentMethod().DeclaringType);
                                     }
@@ -214,7 +215,7 @@ namespace Encore.BL.Entity
 
                                 patientRecalcMethod.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
                             }
-                            catch (Exception exception)
+                            catch (System.Exception exception)
                             {
                                 Log.LogError("Error converting equipment prescription.   CompanyID: " + companyId.ToString() + ", PatientID: " + patientID.ToString() + ", Prescription Entity ID: " + prescriptionContainer.EntityId, exception, MethodInfo.GetCurrentMethod().DeclaringType);
                             }
@@ -226,7 +227,7 @@ namespace Encore.BL.Entity
                 BulkImportFacade patientFacadeInDal = BulkImportFacade.Factory();
                 patientFacadeInDal.UpdateAllPatientSummarizedData(patientID, userName);
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 Log.LogError("Error processing Data Driven Prescription conversion.   PatientID: " + patientID.ToString(), exception, MethodInfo.GetCurrentMethod().DeclaringType);
 

@@ -1,11 +1,9 @@
 using System;
-using Encore.Bootstrap;
 using Encore.CoreExceptions;
 using Encore.BL.Security;
 using Encore.DAL.Interface;
 using Encore.DataContainers;
 using Encore.DataContainers.Prescription;
-using Encore.DataContainers.Report;
 using Encore.Logger;
 using System.Collections.Generic;
 using Zentevik.Obtedex.TherapyDataContainers;
@@ -1287,7 +1285,7 @@ namespace Encore.BL.Entity
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     Log.LogError("Error handing ramp start pressure for device prescription.", ex, System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
                 }

@@ -10,7 +10,6 @@ using Encore.DI;
 using Encore.BulkImport;
 using Encore.DAL.Interface.EDIBulkImport;
 using Encore.BL.Security;
-using Encore.DAL.Interface.Administration;
 
 namespace Encore.BL.Entity
 {
@@ -120,7 +119,7 @@ namespace Encore.BL.Entity
              
 
                 }
-                catch (Exception exception)
+                catch (System.Exception exception)
                 {
                     Log.LogError("Error adding reminder interaction - " + ErrorInformation.Get(encoreIdentity, EntityType.ReminderInteraction, reminderInteraction.InteractionGuid.ToString().Trim()), exception, exception.GetType());
                     _allReminederInteractionsSucessfull = false;

@@ -8,33 +8,19 @@ using Encore.DataContainers;
 using Encore.DataContainers.People;
 using Encore.DataContainers.Communications;
 using Encore.DataContainers.Entity;
-using Encore.DataContainers.Lookups;
-using Encore.DataContainers.MachineData;
-using Encore.DataContainers.PatientDemographics;
 using Encore.DataContainers.Prescription;
 using Encore.DataContainers.Security;
-using Encore.DataContainers.Utilities;
-using Encore.DataContainers.Documents;
 using Encore.Utilities;
 
 using Philips.Respironics.TherapyDataContainers;
 using Philips.Respironics.TherapyDataContainers.Base;
 using Philips.Respironics.TherapyParsing.Main;
-using OximetryDataContainers = Philips.Respironics.TherapyDataContainers.Oximetry;
 using PTD = Philips.Respironics.TherapyDataContainers.PTD;
-using PAP20DataContainers = Philips.Respironics.TherapyDataContainers.PAP;
-using TP50DataContainers = Philips.Respironics.TherapyDataContainers.TREATMENTPATH;
-using VPAPAutoDataContainers = Philips.Respironics.TherapyDataContainers.VPAPAuto;
-using VPAPAvaps = Philips.Respironics.TherapyDataContainers.VPAPAvapsQuadraLevel;
-using SystemOneDataContainers = Philips.Respironics.TherapyDataContainers.M660;
 
 using EDIDC = Encore.EDI.DataContainers;
 using EDIDCMappers = Encore.EDI.DataContainers.Import;
-using Encore.DAL.Interface.People;
 using Encore.SqlServer.Contract;
 using Encore.DI;
-using Encore.DAL.Interface.Security;
-using Encore.BL.Interface.Entity;
 using Encore.BL.Interface.Notification;
 
 namespace Encore.BL.Entity

@@ -6,37 +6,24 @@ using Encore.BL;
 
 using Encore.CoreExceptions;
 using Encore.DAL;
-using Encore.DAL.DBO;
 using Encore.DataContainers;
 using Encore.DataContainers.People;
 using Encore.DataContainers.Entity;
-using Encore.DataContainers.Lookups;
-using Encore.DataContainers.MachineData;
-using Encore.DataContainers.PatientDemographics;
 using Encore.DataContainers.Prescription;
 using Encore.DataContainers.Settings;
-using Encore.DataContainers.Utilities;
 using Encore.Logger;
 using Encore.Utilities;
-using Encore.BL.Interface.PatientTherapyData;
 
 using Philips.Respironics.TherapyDataContainers;
 using Philips.Respironics.TherapyDataContainers.Base;
 using Philips.Respironics.TherapyParsing.Main;
-using OximetryDataContainers = Philips.Respironics.TherapyDataContainers.Oximetry;
 using PTD = Philips.Respironics.TherapyDataContainers.PTD;
-using PAP20DataContainers = Philips.Respironics.TherapyDataContainers.PAP;
-using TP50DataContainers = Philips.Respironics.TherapyDataContainers.TREATMENTPATH;
-using VPAPAutoDataContainers = Philips.Respironics.TherapyDataContainers.VPAPAuto;
-using VPAPAvaps = Philips.Respironics.TherapyDataContainers.VPAPAvapsQuadraLevel;
-using SystemOneDataContainers = Philips.Respironics.TherapyDataContainers.M660;
 
 using EDIDC = Encore.EDI.DataContainers;
 using EDIDCMappers = Encore.EDI.DataContainers.Import;
 using Encore.DAL.Interface.Prescription;
 using Encore.SqlServer.Contract;
 using Encore.DI;
-using Encore.BL.Interface.Entity;
 using Encore.BL.Interface.Prescription;
 using Encore.BL.Interface.FOSQ;
 using Encore.BL.Interface.ShortFOSQ;

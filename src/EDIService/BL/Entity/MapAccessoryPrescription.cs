@@ -1,6 +1,5 @@
 using System;
 using Encore.BL.Interface.Prescription;
-using Encore.BL.Interface.Security;
 using Encore.BL.Infrastructure;
 using Encore.BulkImport;
 using Encore.DAL.Interface.EDIBulkImport;
@@ -12,6 +11,7 @@ using EDIDataContainers = Encore.EDI.DataContainers;
 using Encore.DI;
 using Encore.BL.Interface;
 using Encore.EDI.DataContainers.Types.Interaction;
+using InteractionTypes = Encore.DataContainers.InteractionTypes;
 
 namespace Encore.BL.Entity
 {

@@ -130,7 +130,7 @@ namespace Encore.BL.Entity
 					throw new EncoreException("Interaction entity id is required");
 				}
 			}
-			catch (Exception eX)
+			catch (System.Exception eX)
 			{
 				Logger.Log.LogError(("Error mapping interaction - " + ErrorInformation.Get(encoreIdentity, EntityType.Interaction, _interactionContainer != null ? _interactionContainer.EntityId : null)), eX, eX.GetType());
 			}
@@ -162,7 +162,7 @@ namespace Encore.BL.Entity
 					throw new EncoreException("Interaction entity id is required");
 				}
 			}
-			catch (Exception eX)
+			catch (System.Exception eX)
 			{
 				Logger.Log.LogError(("Error mapping interaction - " + ErrorInformation.Get(encoreIdentity, EntityType.Interaction, _interactionContainer != null ? _interactionContainer.EntityId : null)), eX, eX.GetType());
 			}

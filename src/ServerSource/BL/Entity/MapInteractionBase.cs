@@ -75,7 +75,7 @@ namespace Encore.BL.Entity
 					}
 				}
 			}
-			catch (Exception)
+			catch (System.Exception)
 			{
 				throw;
 			}

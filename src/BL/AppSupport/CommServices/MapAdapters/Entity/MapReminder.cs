@@ -1,6 +1,5 @@
 using System;
 using Encore.BL.Infrastructure;
-using Encore.BL.Interface.Security;
 using Encore.BL.Security;
 using Encore.BulkImport;
 using Encore.CoreExceptions;

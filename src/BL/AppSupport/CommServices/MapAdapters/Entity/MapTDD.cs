@@ -7,7 +7,6 @@ using Encore.EDI.DataContainers.Types.Interaction;
 using Encore.Exception;
 using Encore.Logger;
 using Philips.Respironics.TherapyDataContainers.PTD;
-using Philips.Respironics.TherapyDataContainers.Serialization;
 using Philips.Respironics.TherapyParsing.Main;
 
 namespace Encore.BulkImport

@@ -1,0 +1,57 @@
+namespace Encore.EDI.DataContainers
+{
+    /// <summary>
+    /// Therapy device models an external system may name in a 1.8 device prescription.
+    /// </summary>
+    public enum DeviceTypes
+    {
+        AriaLX = 1,
+        BiPAPAuto,
+        BiPAPAutoMSeries,
+        BiPAPautoSV,
+        BiPAPAutoSVHeartPAP,
+        BiPAPAVAPS,
+        BiPAPHarmony,
+        BiPAPHarmonyMSeries,
+        BiPAPPlus,
+        BiPAPPlusMSeries,
+        BiPAPPro,
+        BiPAPPro2,
+        BiPAPST,
+        BiPAPSynchronyAVAPS,
+        BiPAPSynchronyS,
+        BiPAPSynchronyST,
+        DuetLX,
+        GenericAutoCPAP,
+        GenericBiLevel,
+        GenericCPAP,
+        REMstar,
+        REMstarAuto,
+        REMstarAutoMSeries,
+        REMstarAutoWithCFlexMSeries,
+        REMstarAutoWithCFlex,
+        REMstarCFlex,
+        REMstarCFlex2,
+        REMstarLite,
+        REMstarMSeries,
+        REMstarNova,
+        REMstarPhonix,
+        REMstarPlus,
+        REMstarPlusMSeries,
+        REMstarPlusWithCFlex,
+        REMstarPlusWithSC,
+        REMstarPro,
+        REMstarPro2WithCFlex,
+        REMstarProMSeries,
+        REMstarProWithCFlex,
+        REMstarSomnia,
+        TravelPAP,
+        VirtuosoLX,
+        SleepEasy,
+        REMstarPhonixMSeries,
+        REMstarSomniaMSeries,
+        REMstarProEMSeries,
+        BiPAPHome,
+        BiPAPPVAVAPS
+    }
+}

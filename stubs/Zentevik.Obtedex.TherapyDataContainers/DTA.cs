@@ -1,0 +1,66 @@
+// Stand-in for the Zentevik Obtedex therapy data containers (a library of another product, not served by any
+// registry): only what this project calls.
+using System;
+
+namespace Zentevik.Obtedex.TherapyDataContainers
+{
+    /// <summary>
+    /// Device therapy attribute definitions shared with Obtedex.
+    /// </summary>
+    public static class DTA
+    {
+        /// <summary>
+        /// Ids of the device settings a prescription can hold; Encore's DeviceSettingType uses the same values.
+        /// </summary>
+        public enum DeviceSettingDefinitionId
+        {
+            AutoOff = 1,
+            AutoOffMaskAlert = 2,
+            AutoOn = 3,
+            AVAPS = 4,
+            BreathRate = 5,
+            CPAP = 6,
+            EPAP = 7,
+            IPAP = 8,
+            MaxIPAP = 9,
+            MaxPressure = 10,
+            MinEPAP = 11,
+            MinPressure = 12,
+            RampEnabled = 13,
+            RampShape = 14,
+            RampTime = 15,
+            RiseTimeSetting = 16,
+            TimedInspiration = 17,
+            VentRamp = 18,
+            VolumeSetting = 19,
+            ComfortLock = 20,
+            ComfortSetting = 21,
+            MaskReminderPeriod = 22,
+            AHILeakDisplay = 23,
+            AVAPSMaxPS = 24,
+            AdditionalComfortControl = 25,
+            AdditionalBiFlexControl = 26,
+            MaskReminderDescription = 27,
+            MinIPAP = 28,
+            RampStartPressure = 29,
+            ComfortType = 30,
+            BackupBreathSetting = 31,
+            HumidifierEnabled = 32,
+            MaxEPAP = 33,
+            MinPS = 34,
+            HumidifierSetting = 35,
+            AltitudeCompensation = 36,
+            MaskResistanceLock = 37,
+            MaskResistanceSetting = 38,
+            MaskResistanceAlert = 39,
+            ViewOptionalScreens = 40,
+            TimeZoneOffset = 41,
+            ComfortFeatureEnabled = 42,
+            InstantMessageText = 43,
+            ApneaAlarm = 44,
+            DisconnectAlarm = 45,
+            LowMinuteVentilationAlarm = 46,
+            LowTidalVolumeAlarm = 47
+        }
+    }
+}
