@@ -1,0 +1,19 @@
+using System;
+using Encore.BL.Interface.Notification;
+
+namespace Encore.BL.Notification
+{
+    /// <summary>
+    /// Business object of the notifications raised for a patient.
+    /// </summary>
+    public class Notifications : INotifications
+    {
+        /// <summary>
+        /// Marks that the person needs a notification that the CMS compliance was achieved.
+        /// </summary>
+        public void SetCMSAchievedNotificationRequiredFlag(int personId)
+        {
+            throw new NotImplementedException("#6");
+        }
+    }
+}

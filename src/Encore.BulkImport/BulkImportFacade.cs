@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+
+using Encore.DataContainers.Communications;
+using Encore.DataContainers.EDIBulkImport;
+using Encore.DataContainers.Prescription;
+using Encore.EDI.DataContainers;
+using Encore.EDI.DataContainers.Import;
+using Encore.EDI.DataContainers.Types.Interaction;
+using Encore.EDI.DataContainers.Types.People;
+
+namespace Encore.BulkImport
+{
+    /// <summary>
+    /// BulkImportFacade handles the Business Logic operations of the EDI bulk import: entity mappings,
+    /// EDI jobs, notes, device prescriptions and patient summarized data.
+    /// </summary>
+    public class BulkImportFacade
+    {
+        #region Construction / Dispose
+
+        private BulkImportFacade()
+        {
+        }
+
+        public static BulkImportFacade Factory()
+        {
+            return new BulkImportFacade();
+        }
+
+        #endregion
+
+        #region Entity Mapping
+
+        /// <summary>
+        /// Checks whether a mapping of the entity already exists.
+        /// </summary>
+        public bool DoesEntityMappingExist(int companyId, EntityMapping entityMapping)
+        {
+            throw new NotImplementedException("#4");
+        }
+
+        /// <summary>
+        /// Adds a mapping from the external entity id to the Encore GUID.
+        /// </summary>
+        public void AddEntityMapping(string userName, int companyId, EntityMapping entityMapping)
+        {
+            throw new NotImplementedException("#4");
+        }
+
+        /// <summary>
+        /// Gets the Encore GUID mapped to an external entity id (Guid.Empty when not mapped).
+        /// </summary>
+        public Guid GetImportEntityEncoreAnywhereGUID(int companyId, EntityType entityType, string entityId)
+        {
+            throw new NotImplementedException("#4");
+        }
+
+        /// <summary>
+        /// Gets the Encore id mapped to an external entity id (0 when not mapped).
+        /// </summary>
+        public int GetImportEntityEncoreAnywhereID(int companyId, EntityType entityType, string entityId)
+        {
+            throw new NotImplementedException("#4");
+        }
+
+        #endregion
+
+        #region EDI Jobs
+
+        /// <summary>
+        /// Checks whether an EDI entity job exists for the entity in the job set.
+        /// </summary>
+        public bool DoesEDIEntityJobExistByEntityID(int companyId, int jobSetId, string entityId)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Adds the EDI entity job of a patient and returns its id.
+        /// </summary>
+        public int AddEDIPatientEntityJob(int companyId, int jobSetId, string entityId, string userName, PatientDT patientContainer)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Records whether all interaction data of the EDI entity job were imported.
+        /// </summary>
+        public void SetEDIEntityJobInteractionDataSuccess(int entityJobId, bool interactionDataSuccess)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Sets the status of an EDI entity job.
+        /// </summary>
+        public void SetEDIJobStatus(int entityJobId, EDIJobStatus status)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Gets the number of incomplete compliance interactions of an imported patient.
+        /// </summary>
+        public int GetIncompleteComplianceCountForEDIImportPatient(int companyId, Guid patientGuid)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Records the compliance status of an imported interaction.
+        /// </summary>
+        public void InsertImportComplianceInteractionStatus(string userName, int companyId, string entityId, Encore.DataContainers.InteractionTypes interactionType)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        #endregion
+
+        #region Patient Data
+
+        /// <summary>
+        /// Inserts a note.
+        /// </summary>
+        public void InsertNote(Note note)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Inserts a device prescription with its prescription histories.
+        /// </summary>
+        public void InsertDevicePrecription(DeviceRxData deviceRxData, IList<PrescriptionHistoryDT> prescriptionHistories, string userName)
+        {
+            throw new NotImplementedException("#7");
+        }
+
+        /// <summary>
+        /// Updates the summarized data of a patient.
+        /// </summary>
+        public void UpdateAllPatientSummarizedData(int patientId)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        /// <summary>
+        /// Updates the summarized data of a patient on behalf of a user.
+        /// </summary>
+        public void UpdateAllPatientSummarizedData(int patientId, string userName)
+        {
+            throw new NotImplementedException("#6");
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,1 @@
+-- Encore schema (SQLite), applied when the first connection opens.
