@@ -1,10 +1,17 @@
 using System;
+using System.Threading;
 
+using Encore.BulkImport;
+using Encore.DAL.Interface;
+using Encore.DAL.Interface.Administration;
 using Encore.DataContainers;
 using Encore.DataContainers.BusinessUnits;
 using Encore.DataContainers.Entity;
 using Encore.DataContainers.Insurance;
 using Encore.DataContainers.People;
+using Encore.DataContainers.Security;
+using Encore.DI;
+using Encore.EDI.DataContainers;
 
 namespace Encore.BL
 {
@@ -14,10 +21,29 @@ namespace Encore.BL
     /// </summary>
     public class AppConfigFacade
     {
+        #region Member Variables
+
+        private IAppConfigDataAccess _appConfigDataAccess;
+        private IOfficeDataAccess _officeDataAccess;
+        private IPersonDataAccess _personDataAccess;
+
+        /// <summary>
+        /// The company of the calling user.
+        /// </summary>
+        private static int CompanyId
+        {
+            get { return ((EncoreIdentity)Thread.CurrentPrincipal.Identity).CompanyId; }
+        }
+
+        #endregion
+
         #region Construction / Dispose
 
         private AppConfigFacade()
         {
+            _appConfigDataAccess = (IAppConfigDataAccess)DIContext.GetObject("AppConfigDataAccess");
+            _officeDataAccess = (IOfficeDataAccess)DIContext.GetObject("OfficeDataAccess");
+            _personDataAccess = (IPersonDataAccess)DIContext.GetObject("PersonDataAccess");
         }
 
         public static AppConfigFacade Factory()
@@ -34,7 +60,13 @@ namespace Encore.BL
         /// </summary>
         public void GetOfficeByGuid(int companyId, Office office)
         {
-            throw new NotImplementedException("#4");
+            // the GUID may be the external system's own: find the Encore office mapped to it
+            Guid mappedGuid = BulkImportFacade.Factory().GetImportEntityEncoreAnywhereGUID(companyId, EntityType.Office, office.OfficeGuid.ToString());
+            if (mappedGuid != Guid.Empty)
+            {
+                office.OfficeGuid = mappedGuid;
+            }
+            _officeDataAccess.GetOfficeByGuid(companyId, office);
         }
 
         /// <summary>
@@ -42,7 +74,7 @@ namespace Encore.BL
         /// </summary>
         public void AddSleepLab(Office office)
         {
-            throw new NotImplementedException("#4");
+            _officeDataAccess.InsertOffice(office, CompanyId);
         }
 
         #endregion
@@ -54,7 +86,14 @@ namespace Encore.BL
         /// </summary>
         public void AddUnregisteredPhysician(Physician physician)
         {
-            throw new NotImplementedException("#4");
+            int companyId = CompanyId;
+            physician.GroupPractice.Id = _officeDataAccess.GetGroupPracticeId(physician.GroupPractice.Name, companyId);
+            if (physician.GroupPractice.Id == 0)
+            {
+                _officeDataAccess.InsertOffice(physician.GroupPractice, companyId);
+            }
+            _personDataAccess.InsertPerson(physician.AssociatedPerson, companyId);
+            _appConfigDataAccess.InsertPhysician(physician);
         }
 
         /// <summary>
@@ -62,7 +101,7 @@ namespace Encore.BL
         /// </summary>
         public void RemovePhysician(int personId)
         {
-            throw new NotImplementedException("#4");
+            _appConfigDataAccess.RemovePhysician(personId);
         }
 
         /// <summary>
@@ -70,7 +109,7 @@ namespace Encore.BL
         /// </summary>
         public void AddInsuranceProvider(InsurancePlan insurancePlan)
         {
-            throw new NotImplementedException("#4");
+            _appConfigDataAccess.InsertInsuranceProvider(insurancePlan, CompanyId);
         }
 
         /// <summary>
@@ -78,7 +117,7 @@ namespace Encore.BL
         /// </summary>
         public void RemoveInsuranceProvider(int providerId)
         {
-            throw new NotImplementedException("#4");
+            _appConfigDataAccess.RemoveInsuranceProvider(providerId);
         }
 
         #endregion
@@ -90,7 +129,8 @@ namespace Encore.BL
         /// </summary>
         public bool ExternalIDExists(string externalId, int listType)
         {
-            throw new NotImplementedException("#4");
+            int id;
+            return _appConfigDataAccess.GetListTypeGuidByExternalId(listType, externalId, CompanyId, out id) != Guid.Empty;
         }
 
         /// <summary>
@@ -98,7 +138,7 @@ namespace Encore.BL
         /// </summary>
         public Guid GetListTypeGUIDByExternalID(int listType, string externalId, out int id)
         {
-            throw new NotImplementedException("#4");
+            return _appConfigDataAccess.GetListTypeGuidByExternalId(listType, externalId, CompanyId, out id);
         }
 
         /// <summary>
@@ -106,7 +146,7 @@ namespace Encore.BL
         /// </summary>
         public Guid GetListTypeGUIDByExternalID(int listType, string externalId, int companyId, ref int id)
         {
-            throw new NotImplementedException("#4");
+            return _appConfigDataAccess.GetListTypeGuidByExternalId(listType, externalId, companyId, out id);
         }
 
         #endregion

@@ -1,7 +1,11 @@
 using System;
+using System.Threading;
 
 using Encore.DataContainers;
 using Encore.DataContainers.BusinessUnits;
+using Encore.DataContainers.Security;
+using Encore.DAL.Interface.Administration;
+using Encore.DI;
 
 namespace Encore.BL
 {
@@ -10,10 +14,17 @@ namespace Encore.BL
     /// </summary>
     public class OfficeFacade
     {
+        #region Member Variables
+
+        private IOfficeDataAccess _officeDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private OfficeFacade()
         {
+            _officeDataAccess = (IOfficeDataAccess)DIContext.GetObject("OfficeDataAccess");
         }
 
         public static OfficeFacade Factory()
@@ -30,7 +41,7 @@ namespace Encore.BL
         /// </summary>
         public void AddOffice(Office office)
         {
-            throw new NotImplementedException("#4");
+            _officeDataAccess.InsertOffice(office, ((EncoreIdentity)Thread.CurrentPrincipal.Identity).CompanyId);
         }
 
         /// <summary>

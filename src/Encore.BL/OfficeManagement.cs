@@ -1,6 +1,8 @@
 using System;
 
 using Encore.DataContainers;
+using Encore.DAL.Interface.Administration;
+using Encore.DI;
 
 namespace Encore.BL
 {
@@ -9,11 +11,14 @@ namespace Encore.BL
     /// </summary>
     public class OfficeManagement
     {
+        private IOfficeDataAccess _officeDataAccess;
+
         /// <summary>
         /// Creates the office management.
         /// </summary>
         public OfficeManagement()
         {
+            _officeDataAccess = (IOfficeDataAccess)DIContext.GetObject("OfficeDataAccess");
         }
 
         /// <summary>
@@ -21,7 +26,7 @@ namespace Encore.BL
         /// </summary>
         public bool IsOfficeExternalIDUnique(string externalId, OfficeTypes officeType, int companyId)
         {
-            throw new NotImplementedException("#4");
+            return _officeDataAccess.GetOfficeGuidByExternalID(externalId, officeType, companyId) == Guid.Empty;
         }
 
         /// <summary>
@@ -29,7 +34,7 @@ namespace Encore.BL
         /// </summary>
         public Guid GetOfficeGuidByExternalID(string externalId, OfficeTypes officeType, int companyId)
         {
-            throw new NotImplementedException("#4");
+            return _officeDataAccess.GetOfficeGuidByExternalID(externalId, officeType, companyId);
         }
 
         /// <summary>
@@ -37,7 +42,7 @@ namespace Encore.BL
         /// </summary>
         public void RemoveOffice(int officeId)
         {
-            throw new NotImplementedException("#4");
+            _officeDataAccess.RemoveOffice(officeId);
         }
     }
 }

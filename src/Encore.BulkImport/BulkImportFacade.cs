@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using Encore.DAL.Interface.EDIBulkImport;
 using Encore.DataContainers.Communications;
 using Encore.DataContainers.EDIBulkImport;
 using Encore.DataContainers.Prescription;
@@ -8,6 +9,7 @@ using Encore.EDI.DataContainers;
 using Encore.EDI.DataContainers.Import;
 using Encore.EDI.DataContainers.Types.Interaction;
 using Encore.EDI.DataContainers.Types.People;
+using Encore.DI;
 
 namespace Encore.BulkImport
 {
@@ -17,10 +19,17 @@ namespace Encore.BulkImport
     /// </summary>
     public class BulkImportFacade
     {
+        #region Member Variables
+
+        private IBulkImportDataAccess _bulkImportDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private BulkImportFacade()
         {
+            _bulkImportDataAccess = (IBulkImportDataAccess)DIContext.GetObject("BulkImportDataAccess");
         }
 
         public static BulkImportFacade Factory()
@@ -37,7 +46,7 @@ namespace Encore.BulkImport
         /// </summary>
         public bool DoesEntityMappingExist(int companyId, EntityMapping entityMapping)
         {
-            throw new NotImplementedException("#4");
+            return _bulkImportDataAccess.EntityMappingExists(companyId, entityMapping.EntityType, entityMapping.EntityId);
         }
 
         /// <summary>
@@ -45,7 +54,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void AddEntityMapping(string userName, int companyId, EntityMapping entityMapping)
         {
-            throw new NotImplementedException("#4");
+            _bulkImportDataAccess.InsertEntityMapping(userName, companyId, entityMapping);
         }
 
         /// <summary>
@@ -53,7 +62,7 @@ namespace Encore.BulkImport
         /// </summary>
         public Guid GetImportEntityEncoreAnywhereGUID(int companyId, EntityType entityType, string entityId)
         {
-            throw new NotImplementedException("#4");
+            return _bulkImportDataAccess.GetMappedGuid(companyId, entityType, entityId);
         }
 
         /// <summary>
@@ -61,7 +70,7 @@ namespace Encore.BulkImport
         /// </summary>
         public int GetImportEntityEncoreAnywhereID(int companyId, EntityType entityType, string entityId)
         {
-            throw new NotImplementedException("#4");
+            return _bulkImportDataAccess.GetMappedId(companyId, entityType, entityId);
         }
 
         #endregion

@@ -26,6 +26,12 @@ namespace Encore.DI
             { "PhoneInComplianceValidator", () => new Encore.BL.Validation.PhoneInComplianceValidator() },
             { "ComplianceVICValidator", () => new Encore.BL.Validation.ComplianceVICValidator() },
             { "ComplianceVIC90Validator", () => new Encore.BL.Validation.ComplianceVIC90Validator() },
+            { "DALTransaction", () => new Encore.DAL.DALTransaction() },
+            { "BulkImportDataAccess", () => new Encore.DAL.BulkImportDataAccess() },
+            { "EntityDataAccess", () => new Encore.DAL.EntityDataAccess() },
+            { "OfficeDataAccess", () => new Encore.DAL.OfficeDataAccess() },
+            { "AppConfigDataAccess", () => new Encore.DAL.AppConfigDataAccess() },
+            { "PersonDataAccess", () => new Encore.DAL.PersonDataAccess() },
         };
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Encore.DataContainers.People;
 
 namespace Encore.DAL.Interface
 {
@@ -11,5 +12,10 @@ namespace Encore.DAL.Interface
         /// Gets the id of the person with the GUID (0 when there is none).
         /// </summary>
         int GetPersonIDByGuid(Guid personGuid);
+
+        /// <summary>
+        /// Stores a new person with address, office and contact methods and sets its id and GUID.
+        /// </summary>
+        void InsertPerson(Person person, int companyId);
     }
 }
