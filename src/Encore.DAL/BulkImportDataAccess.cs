@@ -44,6 +44,7 @@ namespace Encore.DAL
             { EntityType.User, "Person" },
             { EntityType.Patient, "Person" },
             { EntityType.Insurance, "InsuranceProvider" },
+            { EntityType.Equipment, "Equipment" },
         };
 
         private static string KindsOf(EntityType entityType)

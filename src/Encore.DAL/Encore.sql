@@ -90,6 +90,66 @@ CREATE TABLE IF NOT EXISTS InsuranceProvider (
 
 -- People and equipment (#5)
 
+-- User accounts of persons. PasswordHash is the hex SHA-256 of the salt bytes followed by the UTF-8 password.
+CREATE TABLE IF NOT EXISTS UserAccount (
+    PersonId INTEGER PRIMARY KEY REFERENCES Person(Id),
+    UserName TEXT NOT NULL UNIQUE,
+    PasswordSalt TEXT NOT NULL,
+    PasswordHash TEXT NOT NULL,
+    PasswordExpired INTEGER NOT NULL DEFAULT 0,
+    ExternalId TEXT,
+    Active INTEGER NOT NULL DEFAULT 1
+);
+
+-- Roles of user accounts (RoleType: Encore.DataContainers.Security.EncoreRoleType).
+CREATE TABLE IF NOT EXISTS UserRole (
+    PersonId INTEGER NOT NULL REFERENCES UserAccount(PersonId),
+    RoleType INTEGER NOT NULL,
+    PRIMARY KEY (PersonId, RoleType)
+);
+
+-- Masks, humidifiers and accessories of a company (EquipmentType: Encore.DataContainers.EquipmentType).
+CREATE TABLE IF NOT EXISTS Equipment (
+    Id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Guid TEXT NOT NULL UNIQUE,
+    CompanyId INTEGER NOT NULL,
+    EquipmentType INTEGER NOT NULL,
+    Description TEXT NOT NULL,
+    ExternalId TEXT,
+    Deleted INTEGER NOT NULL DEFAULT 0,
+    LastUpdate TEXT NOT NULL
+);
+
+-- Status and trial capabilities of therapy devices, by serial number.
+CREATE TABLE IF NOT EXISTS DeviceStatus (
+    SerialNumber TEXT PRIMARY KEY,
+    FirmwareVersion TEXT,
+    UnitModelNumber TEXT,
+    AutoTrialCapable INTEGER NOT NULL,
+    AutoBiLevelTrialCapable INTEGER NOT NULL,
+    BiLevelTrialCapable INTEGER NOT NULL,
+    CPAPCheckCapable INTEGER NOT NULL,
+    GPAPCapable INTEGER NOT NULL,
+    AutoModeCapable INTEGER NOT NULL,
+    SuperComplianceCapable INTEGER NOT NULL,
+    IsInAutoTrialMode INTEGER NOT NULL,
+    IsInCPAPCheckMode INTEGER NOT NULL,
+    AutoTrialRxDaysIssued INTEGER NOT NULL,
+    AutoTrialRxDaysUsed INTEGER NOT NULL,
+    TotalAutoIQTrialDays INTEGER NOT NULL,
+    MinimumTherapyHoursAchieved INTEGER NOT NULL,
+    ContinuousTherapyHoursAchieved INTEGER NOT NULL
+);
+
+-- Private-label device definitions imported for a company.
+CREATE TABLE IF NOT EXISTS ImportedDevice (
+    CompanyId INTEGER NOT NULL,
+    DeviceCode TEXT NOT NULL,
+    CreatedBy TEXT,
+    CreatedOn TEXT NOT NULL,
+    PRIMARY KEY (CompanyId, DeviceCode)
+);
+
 -- Patients, reminders, notes, settings and EDI jobs (#6)
 
 -- Interactions (#7)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Encore.DAL.Interface.Entity;
 using Encore.DataContainers;
+using Encore.DataContainers.Security;
 using Encore.EDI.DataContainers;
 using Encore.EDI.DataContainers.Types.BusinessUnits;
 using Encore.EDI.DataContainers.Types.Insurance;
@@ -126,48 +127,133 @@ namespace Encore.DAL
 
         #region Equipment
 
+        // Encore.DataContainers.EquipmentType and the EDI EquipmentType share the values of Mask, Humidifier and Accessories.
+        private const string EquipmentSql = "SELECT Guid, Description, EquipmentType, ExternalId, Deleted, LastUpdate FROM Equipment WHERE CompanyId = @p0 ORDER BY Id";
+
         public void GetEquipmentList(int companyId, List<EquipmentListItem> equipmentList)
         {
-            throw new NotImplementedException("#5");
+            equipmentList.AddRange(Database.Query(EquipmentSql, reader => FillEquipment(new EquipmentListItem(), reader), companyId));
         }
 
         public void GetEquipmentList(int companyId, List<EquipmentListItem2> equipmentList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            equipmentList.AddRange(Database.Query(EquipmentSql, reader =>
+            {
+                EquipmentListItem2 item = FillEquipment(new EquipmentListItem2(), reader);
+                item.LastUpdate = Date(reader, 5);
+                return item;
+            }, companyId));
+        }
+
+        private static T FillEquipment<T>(T item, SqliteDataReader reader) where T : EquipmentListItem
+        {
+            item.EquipmentGuid = reader.GetGuid(0);
+            item.Description = reader.GetString(1);
+            item.EquipmentType = (Encore.EDI.DataContainers.EquipmentType)reader.GetInt32(2);
+            item.ExternalId = Text(reader, 3);
+            item.Deleted = reader.GetBoolean(4);
+            return item;
         }
 
         #endregion
 
         #region Users and Patients
 
+        private const string UserSql = "SELECT p.Guid, u.UserName, p.FirstName, p.LastName, o.Guid, u.ExternalId, u.Active FROM UserAccount u " +
+            "JOIN Person p ON p.Id = u.PersonId LEFT JOIN Office o ON o.Id = p.OfficeId WHERE p.CompanyId = @p0";
+
         public void GetClinicianList(int companyId, List<ClinicianListItem> clinicianList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            GetClinicianList(companyId, null, clinicianList, serializationVersion);
         }
 
         public void GetClinicianList(int companyId, List<Guid> officeGuids, List<ClinicianListItem> clinicianList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            clinicianList.AddRange(QueryUsers(companyId, EncoreRoleType.Clinician, officeGuids, reader => new ClinicianListItem { ClinicianGuid = reader.GetGuid(0) }));
         }
+
+        private const string PatientSql = "SELECT p.Guid, p.FirstName, p.LastName, pa.CompanyPatientId, o.Guid, pa.Active FROM Patient pa " +
+            "JOIN Person p ON p.Id = pa.PersonId JOIN Office o ON o.Id = pa.DmeOfficeId WHERE pa.CompanyId = @p0";
 
         public void GetPatientList(int companyId, List<PatientListItem> patientList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            GetPatientList(companyId, null, patientList, serializationVersion);
         }
 
         public void GetPatientList(int companyId, List<Guid> officeGuids, List<PatientListItem> patientList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            List<object> args = new List<object> { companyId };
+            string sql = PatientSql;
+            if (officeGuids != null)
+            {
+                sql += " AND o.Guid IN (" + InList(args, officeGuids) + ")";
+            }
+
+            patientList.AddRange(Database.Query(sql + " ORDER BY pa.Id", reader => new PatientListItem
+            {
+                PatientGuid = reader.GetGuid(0),
+                FirstName = Text(reader, 1),
+                LastName = Text(reader, 2),
+                FacilityPatientId = Text(reader, 3),
+                OfficeGuid = reader.GetGuid(4),
+                Active = reader.GetBoolean(5)
+            }, args.ToArray()));
         }
 
         public void GetUserList(int companyId, List<UserListItem> userList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            userList.AddRange(QueryUsers(companyId, null, null, reader => new UserListItem { UserGuid = reader.GetGuid(0) }));
         }
 
         public void GetClinicalAssistantList(int companyId, List<ClinicalAssistantListItem> clinicalAssistantList, EncoreListItemSerializationVersion serializationVersion)
         {
-            throw new NotImplementedException("#5");
+            clinicalAssistantList.AddRange(QueryUsers(companyId, EncoreRoleType.ClinicalAssistant, null,
+                reader => new ClinicalAssistantListItem { ClinicalAssistantGuid = reader.GetGuid(0) }));
+        }
+
+        /// <summary>
+        /// Lists the company's user accounts, only those with the role when one is given and only those of the
+        /// offices when a list is given.
+        /// </summary>
+        private static List<T> QueryUsers<T>(int companyId, EncoreRoleType? role, List<Guid> officeGuids, Func<SqliteDataReader, T> create) where T : UserAccountListItem
+        {
+            List<object> args = new List<object> { companyId };
+            string sql = UserSql;
+            if (role != null)
+            {
+                sql += " AND EXISTS (SELECT 1 FROM UserRole r WHERE r.PersonId = u.PersonId AND r.RoleType = @p1)";
+                args.Add(role.Value);
+            }
+            if (officeGuids != null)
+            {
+                sql += " AND o.Guid IN (" + InList(args, officeGuids) + ")";
+            }
+
+            return Database.Query(sql + " ORDER BY p.Id", reader =>
+            {
+                T item = create(reader);
+                item.Username = reader.GetString(1);
+                item.FirstName = Text(reader, 2);
+                item.LastName = Text(reader, 3);
+                item.OfficeGuid = reader.IsDBNull(4) ? Guid.Empty : reader.GetGuid(4);
+                item.ExternalId = Text(reader, 5);
+                item.Active = reader.GetBoolean(6);
+                return item;
+            }, args.ToArray());
+        }
+
+        /// <summary>
+        /// Adds the values to the parameters and returns their names, comma separated.
+        /// </summary>
+        private static string InList(List<object> args, IEnumerable<Guid> values)
+        {
+            List<string> names = new List<string>();
+            foreach (Guid value in values)
+            {
+                names.Add("@p" + args.Count);
+                args.Add(value);
+            }
+            return string.Join(", ", names);
         }
 
         #endregion

@@ -32,6 +32,10 @@ namespace Encore.DI
             { "OfficeDataAccess", () => new Encore.DAL.OfficeDataAccess() },
             { "AppConfigDataAccess", () => new Encore.DAL.AppConfigDataAccess() },
             { "PersonDataAccess", () => new Encore.DAL.PersonDataAccess() },
+            { "SecurityDataAccess", () => new Encore.DAL.SecurityDataAccess() },
+            { "EDIImportDataAccess", () => new Encore.DAL.EDIImportDataAccess() },
+            { "TherapyDeviceDataAccess", () => new Encore.DAL.TherapyDeviceDataAccess() },
+            { "DeviceDefinitionDataAccess", () => new Encore.DAL.DeviceDefinitionDataAccess() },
         };
 
         /// <summary>

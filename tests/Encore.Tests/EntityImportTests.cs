@@ -65,7 +65,7 @@ namespace Encore.Tests
             return new InsuranceProvider { EntityId = Guid.NewGuid().ToString(), Name = name, PlanName = planName, WorkPhone = "555-0102", Active = true };
         }
 
-        private static List<T> List<T>(int companyId, EntityType type, bool version2 = false)
+        internal static List<T> List<T>(int companyId, EntityType type, bool version2 = false)
         {
             List<T> list = new List<T>();
             if (version2)

@@ -1,6 +1,10 @@
 using System;
+using System.Threading;
 
+using Encore.DAL.Interface.Administration;
 using Encore.DataContainers;
+using Encore.DataContainers.Security;
+using Encore.DI;
 
 namespace Encore.BL.Device
 {
@@ -9,10 +13,17 @@ namespace Encore.BL.Device
     /// </summary>
     public class DeviceFacade
     {
+        #region Member Variables
+
+        private IAppConfigDataAccess _appConfigDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private DeviceFacade()
         {
+            _appConfigDataAccess = (IAppConfigDataAccess)DIContext.GetObject("AppConfigDataAccess");
         }
 
         public static DeviceFacade Factory()
@@ -25,11 +36,11 @@ namespace Encore.BL.Device
         #region Equipment
 
         /// <summary>
-        /// Adds an equipment item.
+        /// Adds an equipment item to the calling user's company and sets its ID and EquipmentGuid.
         /// </summary>
         public void AddEquipment(EquipmentData equipment)
         {
-            throw new NotImplementedException("#5");
+            _appConfigDataAccess.InsertEquipment(equipment, ((EncoreIdentity)Thread.CurrentPrincipal.Identity).CompanyId);
         }
 
         #endregion

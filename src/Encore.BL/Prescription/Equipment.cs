@@ -11,6 +11,14 @@ namespace Encore.BL.Prescription
     public class Equipment : BusinessLogicObject<EquipmentData>, IEquipment
     {
         /// <summary>
+        /// Creates the business object with an empty item (type None) until Data is set.
+        /// </summary>
+        public Equipment()
+        {
+            Data = new EquipmentData(EquipmentType.None);
+        }
+
+        /// <summary>
         /// True when the equipment item obeys the business rules.
         /// </summary>
         public override bool IsValid

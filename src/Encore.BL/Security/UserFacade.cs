@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
 
+using Encore.DAL.Interface;
 using Encore.DataContainers.People;
 using Encore.DataContainers.Security;
+using Encore.DI;
 
 namespace Encore.BL.Security
 {
@@ -11,10 +16,21 @@ namespace Encore.BL.Security
     /// </summary>
     public class UserFacade
     {
+        #region Member Variables
+
+        private const int SaltLength = 16;
+
+        private IPersonDataAccess _personDataAccess;
+        private ISecurityDataAccess _securityDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private UserFacade()
         {
+            _personDataAccess = (IPersonDataAccess)DIContext.GetObject("PersonDataAccess");
+            _securityDataAccess = (ISecurityDataAccess)DIContext.GetObject("SecurityDataAccess");
         }
 
         public static UserFacade Factory()
@@ -28,18 +44,55 @@ namespace Encore.BL.Security
 
         /// <summary>
         /// Adds a user for the person with the password and roles, and returns the user's profile.
+        /// The person is stored in the calling user's company; the user name is made from the person's names
+        /// (first initial, last name and the lowest number that makes it unique, lower case).
         /// </summary>
         public void AddUser(Person person, out UserPersonProfile userPersonProfile, string password, List<EncoreRoleType> roles, bool active, string externalId)
         {
-            throw new NotImplementedException("#5");
+            int companyId = ((EncoreIdentity)Thread.CurrentPrincipal.Identity).CompanyId;
+            _personDataAccess.InsertPerson(person, companyId);
+
+            userPersonProfile = new UserPersonProfile();
+            userPersonProfile.WhoAmI = person;
+            userPersonProfile.Username = CreateUserName(person);
+            userPersonProfile.Roles.AddRange(roles);
+            userPersonProfile.Active = active;
+            userPersonProfile.ExternalId = externalId;
+
+            byte[] salt = RandomNumberGenerator.GetBytes(SaltLength);
+            byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
+            byte[] salted = new byte[salt.Length + passwordBytes.Length];
+            salt.CopyTo(salted, 0);
+            passwordBytes.CopyTo(salted, salt.Length);
+            _securityDataAccess.InsertUser(userPersonProfile, Convert.ToHexString(salt), Convert.ToHexString(SHA256.HashData(salted)));
         }
 
         /// <summary>
-        /// Gets the clinician id of the user.
+        /// Gets the clinician id of the user: the user's person id when the user holds the clinician role, else 0.
         /// </summary>
         public int GetClinicianIDByUser(string userName)
         {
-            throw new NotImplementedException("#5");
+            UserPersonProfile user = _securityDataAccess.GetUserByName(userName);
+            return user != null && user.Roles.Contains(EncoreRoleType.Clinician) ? user.WhoAmI.Id : 0;
+        }
+
+        private string CreateUserName(Person person)
+        {
+            StringBuilder name = new StringBuilder();
+            foreach (char c in person.FirstName.Trim().Substring(0, 1) + person.LastName)
+            {
+                if (char.IsLetterOrDigit(c))
+                {
+                    name.Append(char.ToLowerInvariant(c));
+                }
+            }
+
+            int number = 1;
+            while (_securityDataAccess.UserNameExists(name.ToString() + number))
+            {
+                number++;
+            }
+            return name.ToString() + number;
         }
 
         #endregion

@@ -1,7 +1,9 @@
 using System;
 using System.Security.Cryptography;
 
+using Encore.DAL.Interface;
 using Encore.DataContainers.People;
+using Encore.DI;
 
 namespace Encore.BL.Security
 {
@@ -18,6 +20,8 @@ namespace Encore.BL.Security
         private const string DigitCharacters = "23456789";
         private const string SymbolCharacters = "!@#$%^&*-_=+?";
 
+        private ISecurityDataAccess _securityDataAccess;
+
         #endregion
 
         #region Construction / Dispose
@@ -27,6 +31,7 @@ namespace Encore.BL.Security
         /// </summary>
         public UserManagement()
         {
+            _securityDataAccess = (ISecurityDataAccess)DIContext.GetObject("SecurityDataAccess");
         }
 
         #endregion
@@ -77,23 +82,27 @@ namespace Encore.BL.Security
         /// </summary>
         public bool IsUserExternalIDUnique(string externalId, int companyId)
         {
-            throw new NotImplementedException("#5");
+            return _securityDataAccess.GetUserByExternalId(externalId, companyId) == null;
         }
 
         /// <summary>
-        /// Gets the person GUID, id and user name of the user with the external id.
+        /// Gets the person GUID, id and user name of the user with the external id (Guid.Empty, 0 and null when
+        /// there is none).
         /// </summary>
         public void GetUserMappingByExternalID(string externalId, int companyId, out Guid personGuid, out int id, out string userName)
         {
-            throw new NotImplementedException("#5");
+            UserPersonProfile user = _securityDataAccess.GetUserByExternalId(externalId, companyId) ?? new UserPersonProfile();
+            personGuid = user.WhoAmI.GUID;
+            id = user.WhoAmI.Id;
+            userName = user.Username;
         }
 
         /// <summary>
-        /// Gets the profile of the user with the person id.
+        /// Gets the profile of the user with the person id; an empty profile (no user name) when there is none.
         /// </summary>
         public UserPersonProfile GetUserById(int personId)
         {
-            throw new NotImplementedException("#5");
+            return _securityDataAccess.GetUserById(personId) ?? new UserPersonProfile();
         }
 
         #endregion

@@ -5,14 +5,8 @@ namespace Encore.EDI.DataContainers.Types.People
     /// <summary>
     /// One user of the entity list.
     /// </summary>
-    public class UserListItem
+    public class UserListItem : UserAccountListItem
     {
         public Guid UserGuid { get; set; }
-        public string Username { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public Guid OfficeGuid { get; set; }
-        public string ExternalId { get; set; }
-        public bool Active { get; set; }
     }
 }

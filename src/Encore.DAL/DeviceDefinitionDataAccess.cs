@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using Encore.DAL.Interface;
+using Encore.DataContainers;
+
+namespace Encore.DAL
+{
+    /// <summary>
+    /// Data access for the private-label device definitions imported for a company.
+    /// </summary>
+    public class DeviceDefinitionDataAccess : IDeviceDefinitionDataAccess
+    {
+        public IList<ImportedDevice> GetImportedDevices(string userName, int companyId)
+        {
+            return Database.Query("SELECT DeviceCode FROM ImportedDevice WHERE CompanyId = @p0 ORDER BY DeviceCode",
+                reader => new ImportedDevice { DeviceCode = reader.GetString(0) }, companyId);
+        }
+
+        public void InsertImportedDevice(ImportedDevice device, string userName, int companyId)
+        {
+            Database.Execute("INSERT OR IGNORE INTO ImportedDevice (CompanyId, DeviceCode, CreatedBy, CreatedOn) VALUES (@p0, @p1, @p2, @p3)",
+                companyId, device.DeviceCode, userName, DateTime.UtcNow);
+        }
+    }
+}
