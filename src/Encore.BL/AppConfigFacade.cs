@@ -2,10 +2,14 @@ using System;
 using System.Threading;
 
 using Encore.BulkImport;
+using Encore.CoreExceptions;
 using Encore.DAL.Interface;
 using Encore.DAL.Interface.Administration;
+using Encore.DAL.Interface.Interaction;
+using Encore.DAL.Interface.People;
 using Encore.DataContainers;
 using Encore.DataContainers.BusinessUnits;
+using Encore.DataContainers.ConfigurationData;
 using Encore.DataContainers.Entity;
 using Encore.DataContainers.Insurance;
 using Encore.DataContainers.People;
@@ -26,6 +30,8 @@ namespace Encore.BL
         private IAppConfigDataAccess _appConfigDataAccess;
         private IOfficeDataAccess _officeDataAccess;
         private IPersonDataAccess _personDataAccess;
+        private IPatientDataAccess _patientDataAccess;
+        private IInteractionDataAccess _interactionDataAccess;
 
         /// <summary>
         /// The company of the calling user.
@@ -44,6 +50,8 @@ namespace Encore.BL
             _appConfigDataAccess = (IAppConfigDataAccess)DIContext.GetObject("AppConfigDataAccess");
             _officeDataAccess = (IOfficeDataAccess)DIContext.GetObject("OfficeDataAccess");
             _personDataAccess = (IPersonDataAccess)DIContext.GetObject("PersonDataAccess");
+            _patientDataAccess = (IPatientDataAccess)DIContext.GetObject("PatientDataAccess");
+            _interactionDataAccess = (IInteractionDataAccess)DIContext.GetObject("InteractionDataAccess");
         }
 
         public static AppConfigFacade Factory()
@@ -154,19 +162,19 @@ namespace Encore.BL
         #region Contact Reasons / Types
 
         /// <summary>
-        /// Gets the id and GUID of the contact reason with the description.
+        /// Gets the id and GUID of the contact reason with the description (0 when none).
         /// </summary>
         public int GetContactReasonByDescription(string description, string userName, int companyId, ref Guid contactReasonGuid)
         {
-            throw new NotImplementedException("#7");
+            return _interactionDataAccess.GetContactListItemId(ListTypes.ContactReason, companyId, description, out contactReasonGuid);
         }
 
         /// <summary>
-        /// Adds a contact reason and returns its id.
+        /// Adds a contact reason (a description is required) and returns its id.
         /// </summary>
         public int AddContactReason(ContactReasonData contactReason, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            return AddContactListItem(ListTypes.ContactReason, contactReason, companyId);
         }
 
         /// <summary>
@@ -174,23 +182,23 @@ namespace Encore.BL
         /// </summary>
         public ContactReasonData GetContactReason(int contactReasonId, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            return _interactionDataAccess.GetContactListItem<ContactReasonData>(ListTypes.ContactReason, contactReasonId, companyId);
         }
 
         /// <summary>
-        /// Gets the id and GUID of the contact type with the description.
+        /// Gets the id and GUID of the contact type with the description (0 when none).
         /// </summary>
         public int GetContactTypeByDescription(string description, string userName, int companyId, ref Guid contactTypeGuid)
         {
-            throw new NotImplementedException("#7");
+            return _interactionDataAccess.GetContactListItemId(ListTypes.ContactType, companyId, description, out contactTypeGuid);
         }
 
         /// <summary>
-        /// Adds a contact type and returns its id.
+        /// Adds a contact type (a description is required) and returns its id.
         /// </summary>
         public int AddContactType(ContactTypeData contactType, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            return AddContactListItem(ListTypes.ContactType, contactType, companyId);
         }
 
         /// <summary>
@@ -198,7 +206,17 @@ namespace Encore.BL
         /// </summary>
         public ContactTypeData GetContactType(int contactTypeId, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            return _interactionDataAccess.GetContactListItem<ContactTypeData>(ListTypes.ContactType, contactTypeId, companyId);
+        }
+
+        private int AddContactListItem(ListTypes listType, ContactListItemData item, int companyId)
+        {
+            if (string.IsNullOrWhiteSpace(item.Description))
+            {
+                throw new EncoreException("An item of the " + listType + " list needs a description.");
+            }
+            _interactionDataAccess.InsertContactListItem(listType, item, companyId);
+            return item.ID;
         }
 
         #endregion
@@ -206,11 +224,29 @@ namespace Encore.BL
         #region Company Data
 
         /// <summary>
-        /// Gets the id of the clinician with the clinician's person GUID.
+        /// Gets the person id of the clinician with the clinician's person GUID (0 when none) and fills the
+        /// clinician's person id and GUID.
         /// </summary>
         public int GetClinicianByGuid(int companyId, ClinicalUser clinician)
         {
-            throw new NotImplementedException("#6");
+            if (clinician == null || clinician.AssociatedPerson.GUID == Guid.Empty)
+            {
+                return 0;
+            }
+
+            // the GUID may be the external system's own: find the Encore person mapped to it
+            Guid personGuid = BulkImportFacade.Factory().GetImportEntityEncoreAnywhereGUID(companyId, EntityType.Person, clinician.AssociatedPerson.GUID.ToString());
+            if (personGuid == Guid.Empty)
+            {
+                personGuid = clinician.AssociatedPerson.GUID;
+            }
+            int personId = _personDataAccess.GetPersonIDByGuid(personGuid);
+            if (personId > 0)
+            {
+                clinician.AssociatedPerson.Id = personId;
+                clinician.AssociatedPerson.GUID = personGuid;
+            }
+            return personId;
         }
 
         /// <summary>
@@ -218,7 +254,7 @@ namespace Encore.BL
         /// </summary>
         public bool CompanyReminderExists(int companyId, Guid reminderGuid)
         {
-            throw new NotImplementedException("#6");
+            return _patientDataAccess.ReminderExists(companyId, reminderGuid);
         }
 
         /// <summary>
@@ -226,7 +262,7 @@ namespace Encore.BL
         /// </summary>
         public bool CompanyNoteExists(int companyId, Guid noteGuid)
         {
-            throw new NotImplementedException("#6");
+            return _patientDataAccess.NoteExists(companyId, noteGuid);
         }
 
         /// <summary>
@@ -234,7 +270,7 @@ namespace Encore.BL
         /// </summary>
         public bool CompanyInteractionExists(int companyId, Guid interactionGuid)
         {
-            throw new NotImplementedException("#7");
+            return _interactionDataAccess.InteractionExists(companyId, interactionGuid);
         }
 
         /// <summary>
@@ -242,7 +278,7 @@ namespace Encore.BL
         /// </summary>
         public void SaveEntitySettings(EntitySettings entitySettings)
         {
-            throw new NotImplementedException("#6");
+            _patientDataAccess.SaveEntitySettings(entitySettings);
         }
 
         #endregion

@@ -45,11 +45,11 @@ namespace Encore.BL
         }
 
         /// <summary>
-        /// Gets the time zone of the patient's office.
+        /// Gets the time zone of the patient's DME office.
         /// </summary>
         public EncoreTimeZone GetTzOffsetByPatient(int patientId)
         {
-            throw new NotImplementedException("#7");
+            return _officeDataAccess.GetTimeZoneByPatient(patientId);
         }
 
         #endregion

@@ -1,7 +1,12 @@
 using System;
+using System.Threading;
 
+using Encore.DAL.Interface;
+using Encore.DAL.Interface.Interaction;
+using Encore.DAL.Interface.People;
 using Encore.DataContainers;
 using Encore.DataContainers.People;
+using Encore.DI;
 
 namespace Encore.BL
 {
@@ -10,10 +15,21 @@ namespace Encore.BL
     /// </summary>
     public class PatientFacade
     {
+        #region Member Variables
+
+        private IPersonDataAccess _personDataAccess;
+        private IPatientDataAccess _patientDataAccess;
+        private IInteractionDataAccess _interactionDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private PatientFacade()
         {
+            _personDataAccess = (IPersonDataAccess)DIContext.GetObject("PersonDataAccess");
+            _patientDataAccess = (IPatientDataAccess)DIContext.GetObject("PatientDataAccess");
+            _interactionDataAccess = (IInteractionDataAccess)DIContext.GetObject("InteractionDataAccess");
         }
 
         public static PatientFacade Factory()
@@ -26,11 +42,12 @@ namespace Encore.BL
         #region Patients
 
         /// <summary>
-        /// Adds a patient.
+        /// Adds a patient: its person (with address and contact methods), the patient row and its insurance policies.
         /// </summary>
         public void AddPatient(Patient patient, string userName, int companyId)
         {
-            throw new NotImplementedException("#6");
+            _personDataAccess.InsertPerson(patient.AssociatedPerson, companyId);
+            _patientDataAccess.InsertPatient(patient, companyId);
         }
 
         /// <summary>
@@ -38,7 +55,7 @@ namespace Encore.BL
         /// </summary>
         public void SetPatientPhoto(int patientId, byte[] photo, string userName, int companyId)
         {
-            throw new NotImplementedException("#6");
+            _patientDataAccess.SetPatientPhoto(patientId, photo);
         }
 
         /// <summary>
@@ -46,7 +63,7 @@ namespace Encore.BL
         /// </summary>
         public int GetPatientIDByGuid(Guid personGuid)
         {
-            throw new NotImplementedException("#6");
+            return _patientDataAccess.GetPatientIDByGuid(personGuid);
         }
 
         /// <summary>
@@ -62,35 +79,36 @@ namespace Encore.BL
         #region Interactions
 
         /// <summary>
-        /// Adds a patient contact.
+        /// Adds a patient contact (its reason and type are stored already) on behalf of the calling user.
         /// </summary>
         public void AddPatientContact(ContactData contact, int companyId)
         {
-            throw new NotImplementedException("#7");
+            AddPatientContact(contact, Thread.CurrentPrincipal.Identity.Name, companyId);
         }
 
         /// <summary>
-        /// Adds a patient contact on behalf of a user.
+        /// Adds a patient contact (its reason and type are stored already) on behalf of a user.
         /// </summary>
         public void AddPatientContact(ContactData contact, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(contact, userName);
+            _interactionDataAccess.InsertPatientContact(contact);
         }
 
         /// <summary>
-        /// Adds an interaction.
+        /// Adds an interaction that has no data of its own (e.g. a therapy download) on behalf of the calling user.
         /// </summary>
         public void AddInteraction(InteractionData interaction)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(interaction, Thread.CurrentPrincipal.Identity.Name);
         }
 
         /// <summary>
-        /// Adds an interaction on behalf of a user.
+        /// Adds an interaction that has no data of its own (e.g. a therapy download) on behalf of a user.
         /// </summary>
         public void AddInteraction(InteractionData interaction, string userName, int companyId)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(interaction, userName);
         }
 
         #endregion

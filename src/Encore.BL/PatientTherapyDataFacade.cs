@@ -1,6 +1,9 @@
 using System;
 
+using Encore.DAL.Interface.Interaction;
+using Encore.DAL.Interface.People;
 using Encore.DataContainers;
+using Encore.DI;
 
 namespace Encore.BL
 {
@@ -10,10 +13,19 @@ namespace Encore.BL
     /// </summary>
     public class PatientTherapyDataFacade
     {
+        #region Member Variables
+
+        private IPatientDataAccess _patientDataAccess;
+        private IInteractionDataAccess _interactionDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private PatientTherapyDataFacade()
         {
+            _patientDataAccess = (IPatientDataAccess)DIContext.GetObject("PatientDataAccess");
+            _interactionDataAccess = (IInteractionDataAccess)DIContext.GetObject("InteractionDataAccess");
         }
 
         public static PatientTherapyDataFacade Factory()
@@ -26,27 +38,30 @@ namespace Encore.BL
         #region Compliance Data
 
         /// <summary>
-        /// Inserts phone-in compliance data.
+        /// Inserts phone-in compliance data as an interaction of the patient.
         /// </summary>
         public void InsertPhoneInData(PhoneInComplianceInteractionData phoneInData, string userName)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(phoneInData, userName);
+            _interactionDataAccess.InsertPhoneInCompliance(phoneInData);
         }
 
         /// <summary>
-        /// Inserts compliance VIC data.
+        /// Inserts compliance VIC data as an interaction of the patient.
         /// </summary>
         public void InsertComplianceVICData(ComplianceVICInteractionData complianceVICData, string userName)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(complianceVICData, userName);
+            _interactionDataAccess.InsertComplianceVIC(complianceVICData);
         }
 
         /// <summary>
-        /// Inserts compliance VIC90 data.
+        /// Inserts compliance VIC90 data as an interaction of the patient.
         /// </summary>
         public void InsertComplianceVIC90Data(ComplianceVIC90InteractionData complianceVIC90Data, string userName)
         {
-            throw new NotImplementedException("#7");
+            _interactionDataAccess.InsertInteraction(complianceVIC90Data, userName);
+            _interactionDataAccess.InsertComplianceVIC90(complianceVIC90Data);
         }
 
         #endregion
@@ -58,7 +73,7 @@ namespace Encore.BL
         /// </summary>
         public void ExcludeDay(int patientId, DateTime day)
         {
-            throw new NotImplementedException("#6");
+            _patientDataAccess.ExcludeDay(patientId, day);
         }
 
         #endregion

@@ -1,6 +1,8 @@
 using System;
 
+using Encore.DAL.Interface.People;
 using Encore.DataContainers.Communications;
+using Encore.DI;
 
 namespace Encore.BL
 {
@@ -9,10 +11,17 @@ namespace Encore.BL
     /// </summary>
     public class ReminderFacade
     {
+        #region Member Variables
+
+        private IPatientDataAccess _patientDataAccess;
+
+        #endregion
+
         #region Construction / Dispose
 
         private ReminderFacade()
         {
+            _patientDataAccess = (IPatientDataAccess)DIContext.GetObject("PatientDataAccess");
         }
 
         public static ReminderFacade Factory()
@@ -29,7 +38,7 @@ namespace Encore.BL
         /// </summary>
         public void InsertReminder(Reminder reminder, string userName, int companyId)
         {
-            throw new NotImplementedException("#6");
+            _patientDataAccess.InsertReminder(reminder, userName);
         }
 
         #endregion

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
+using Encore.BL.Interface.Prescription;
 using Encore.DAL.Interface.EDIBulkImport;
+using Encore.DAL.Interface.Prescription;
 using Encore.DataContainers.Communications;
 using Encore.DataContainers.EDIBulkImport;
 using Encore.DataContainers.Prescription;
@@ -22,6 +25,7 @@ namespace Encore.BulkImport
         #region Member Variables
 
         private IBulkImportDataAccess _bulkImportDataAccess;
+        private IDeviceRxDataAccess _deviceRxDataAccess;
 
         #endregion
 
@@ -30,6 +34,7 @@ namespace Encore.BulkImport
         private BulkImportFacade()
         {
             _bulkImportDataAccess = (IBulkImportDataAccess)DIContext.GetObject("BulkImportDataAccess");
+            _deviceRxDataAccess = (IDeviceRxDataAccess)DIContext.GetObject("DeviceRxDataAccess");
         }
 
         public static BulkImportFacade Factory()
@@ -82,7 +87,7 @@ namespace Encore.BulkImport
         /// </summary>
         public bool DoesEDIEntityJobExistByEntityID(int companyId, int jobSetId, string entityId)
         {
-            throw new NotImplementedException("#6");
+            return _bulkImportDataAccess.EDIEntityJobExists(companyId, jobSetId, entityId);
         }
 
         /// <summary>
@@ -90,7 +95,7 @@ namespace Encore.BulkImport
         /// </summary>
         public int AddEDIPatientEntityJob(int companyId, int jobSetId, string entityId, string userName, PatientDT patientContainer)
         {
-            throw new NotImplementedException("#6");
+            return _bulkImportDataAccess.InsertEDIEntityJob(companyId, jobSetId, entityId, patientContainer.EDIDataSource, userName);
         }
 
         /// <summary>
@@ -98,7 +103,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void SetEDIEntityJobInteractionDataSuccess(int entityJobId, bool interactionDataSuccess)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.SetEDIEntityJobInteractionDataSuccess(entityJobId, interactionDataSuccess);
         }
 
         /// <summary>
@@ -106,7 +111,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void SetEDIJobStatus(int entityJobId, EDIJobStatus status)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.SetEDIJobStatus(entityJobId, status);
         }
 
         /// <summary>
@@ -114,7 +119,7 @@ namespace Encore.BulkImport
         /// </summary>
         public int GetIncompleteComplianceCountForEDIImportPatient(int companyId, Guid patientGuid)
         {
-            throw new NotImplementedException("#6");
+            return _bulkImportDataAccess.GetIncompleteComplianceCount(companyId, patientGuid);
         }
 
         /// <summary>
@@ -122,7 +127,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void InsertImportComplianceInteractionStatus(string userName, int companyId, string entityId, Encore.DataContainers.InteractionTypes interactionType)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.InsertImportComplianceInteractionStatus(userName, companyId, entityId, interactionType);
         }
 
         #endregion
@@ -134,15 +139,21 @@ namespace Encore.BulkImport
         /// </summary>
         public void InsertNote(Note note)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.InsertNote(note);
         }
 
         /// <summary>
-        /// Inserts a device prescription with its prescription histories.
+        /// Inserts a device prescription with its settings and prescription histories.
         /// </summary>
         public void InsertDevicePrecription(DeviceRxData deviceRxData, IList<PrescriptionHistoryDT> prescriptionHistories, string userName)
         {
-            throw new NotImplementedException("#7");
+            IDeviceRxBO deviceRxBO = (IDeviceRxBO)DIContext.GetObject("DeviceRxBO");
+            deviceRxBO.Data = deviceRxData;
+            deviceRxBO.Save(userName, deviceRxData.PrescribedByPersonID);
+            foreach (PrescriptionHistoryDT history in prescriptionHistories)
+            {
+                _deviceRxDataAccess.InsertPrescriptionHistory(deviceRxData.ID, (PrescriptionTypes)history.PrescriptionType, history.HistoryDate, history.PerformedBy);
+            }
         }
 
         /// <summary>
@@ -150,7 +161,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void UpdateAllPatientSummarizedData(int patientId)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.UpdateAllPatientSummarizedData(patientId, Thread.CurrentPrincipal.Identity.Name);
         }
 
         /// <summary>
@@ -158,7 +169,7 @@ namespace Encore.BulkImport
         /// </summary>
         public void UpdateAllPatientSummarizedData(int patientId, string userName)
         {
-            throw new NotImplementedException("#6");
+            _bulkImportDataAccess.UpdateAllPatientSummarizedData(patientId, userName);
         }
 
         #endregion

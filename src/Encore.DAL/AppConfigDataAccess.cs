@@ -70,6 +70,10 @@ namespace Encore.DAL
                 case ListTypes.SleepLab:
                     sql = "SELECT Guid, Id FROM Office WHERE CompanyId = @p0 AND ExternalId = @p1 AND OfficeType = " + (int)OfficeTypes.SleepLab;
                     break;
+                case ListTypes.ContactReason:
+                case ListTypes.ContactType:
+                    sql = "SELECT Guid, Id FROM ContactListItem WHERE CompanyId = @p0 AND ExternalId = @p1 AND ListType = " + listType;
+                    break;
                 case ListTypes.Mask:
                     sql = EquipmentSql + (int)EquipmentType.Mask;
                     break;

@@ -63,5 +63,12 @@ namespace Encore.DAL
         {
             Database.Execute("UPDATE Office SET Active = 0 WHERE Id = @p0", officeId);
         }
+
+        public EncoreTimeZone GetTimeZoneByPatient(int patientId)
+        {
+            object timeZoneId = Database.Scalar("SELECT o.TimeZoneId FROM Patient pa JOIN Office o ON o.Id = pa.DmeOfficeId WHERE pa.Id = @p0", patientId);
+            int id = timeZoneId == null ? 0 : Convert.ToInt32(timeZoneId);
+            return new EncoreTimeZone { Id = id, TimeZoneOffset = id };
+        }
     }
 }

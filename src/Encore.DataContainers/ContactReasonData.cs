@@ -5,21 +5,12 @@ namespace Encore.DataContainers
     /// <summary>
     /// A company's contact reason list item.
     /// </summary>
-    public class ContactReasonData
+    public class ContactReasonData : ContactListItemData
     {
-        public ContactReasonData()
+        public Guid ContactReasonGuid
         {
-            ContactReasonGuid = Guid.NewGuid();
+            get { return ItemGuid; }
+            set { ItemGuid = value; }
         }
-
-        public int ID { get; set; }
-
-        public Guid ContactReasonGuid { get; set; }
-
-        public string Description { get; set; }
-
-        public string ExternalId { get; set; }
-
-        public int SortOrder { get; set; }
     }
 }

@@ -5,21 +5,12 @@ namespace Encore.DataContainers
     /// <summary>
     /// A company's contact type list item.
     /// </summary>
-    public class ContactTypeData
+    public class ContactTypeData : ContactListItemData
     {
-        public ContactTypeData()
+        public Guid ContactTypeGuid
         {
-            ContactTypeGuid = Guid.NewGuid();
+            get { return ItemGuid; }
+            set { ItemGuid = value; }
         }
-
-        public int ID { get; set; }
-
-        public Guid ContactTypeGuid { get; set; }
-
-        public string Description { get; set; }
-
-        public string ExternalId { get; set; }
-
-        public int SortOrder { get; set; }
     }
 }

@@ -1,18 +1,13 @@
-using System.Collections.Generic;
-
 namespace Encore.DataContainers
 {
     /// <summary>
     /// Epworth Sleepiness Scale (ESS) questionnaire interaction.
     /// </summary>
-    public class ESSData : InteractionData
+    public class ESSData : QuestionnaireData
     {
         public ESSData()
+            : base(InteractionTypes.ESS)
         {
-            InteractionType = InteractionTypes.ESS;
-            Questions = new List<Question>();
         }
-
-        public List<Question> Questions { get; set; }
     }
 }

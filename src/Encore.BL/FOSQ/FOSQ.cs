@@ -1,4 +1,3 @@
-using System;
 using Encore.BL.Infrastructure;
 using Encore.BL.Interface.FOSQ;
 using Encore.DataContainers;
@@ -7,10 +6,9 @@ namespace Encore.BL.FOSQ
 {
     /// <summary>
     /// Business object of a Functional Outcomes of Sleep Questionnaire (FOSQ, 30 questions, answers 0 = not done for other reasons, 1..4).
-    /// Valid when it has at least one question, every question number lies in 1..30, every answer in 0..4,
-    /// and no question is answered twice.
+    /// Rules and storage: QuestionnaireBase.
     /// </summary>
-    public class FOSQ : BusinessLogicObject<FOSQData>, IFOSQ
+    public class FOSQ : QuestionnaireBase<FOSQData>, IFOSQ
     {
         /// <summary>
         /// Number of questions of the questionnaire.
@@ -22,31 +20,9 @@ namespace Encore.BL.FOSQ
         /// </summary>
         public const int MaxAnswer = 4;
 
-        /// <summary>
-        /// True when the questionnaire's answers obey the business rules.
-        /// </summary>
-        public override bool IsValid
+        public FOSQ()
+            : base(QuestionCount, MaxAnswer)
         {
-            get
-            {
-                return Data != null && QuestionnaireRules.AreAnswersValid(Data.Questions, QuestionCount, MaxAnswer);
-            }
-        }
-
-        /// <summary>
-        /// Stores the questionnaire.
-        /// </summary>
-        public void Save()
-        {
-            throw new NotImplementedException("#7");
-        }
-
-        /// <summary>
-        /// Stores the questionnaire on behalf of the given user.
-        /// </summary>
-        public void Save(string userName)
-        {
-            throw new NotImplementedException("#7");
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using Encore.BL.Interface.Notification;
+using Encore.DAL.Interface.People;
+using Encore.DI;
 
 namespace Encore.BL.Notification
 {
@@ -13,7 +15,8 @@ namespace Encore.BL.Notification
         /// </summary>
         public void SetCMSAchievedNotificationRequiredFlag(int personId)
         {
-            throw new NotImplementedException("#6");
+            IPatientDataAccess patientDataAccess = (IPatientDataAccess)DIContext.GetObject("PatientDataAccess");
+            patientDataAccess.SetCMSAchievedNotificationRequiredFlag(personId);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Encore.BL.Infrastructure;
 using Encore.BL.Interface.Prescription;
 using Encore.DataContainers.Prescription;
@@ -6,37 +5,9 @@ using Encore.DataContainers.Prescription;
 namespace Encore.BL.Prescription
 {
     /// <summary>
-    /// Business object of a patient's accessory prescription.
-    /// Valid when the prescription has an interaction time, no negative patient id, and names an existing
-    /// equipment item (id set) with a description.
+    /// Business object of a patient's accessory prescription (rules and storage: EquipmentPrescriptionBase).
     /// </summary>
-    public class AccessoryPrescription : BusinessLogicObject<AccessoryPrescriptionData>, IAccessoryPrescription
+    public class AccessoryPrescription : EquipmentPrescriptionBase<AccessoryPrescriptionData>, IAccessoryPrescription
     {
-        /// <summary>
-        /// True when the prescription obeys the business rules.
-        /// </summary>
-        public override bool IsValid
-        {
-            get
-            {
-                return Data != null && PrescriptionRules.IsEquipmentPrescriptionValid(Data, Data.Equipment);
-            }
-        }
-
-        /// <summary>
-        /// Stores the prescription.
-        /// </summary>
-        public void Save()
-        {
-            throw new NotImplementedException("#7");
-        }
-
-        /// <summary>
-        /// Stores the prescription on behalf of the given user.
-        /// </summary>
-        public void Save(string userName)
-        {
-            throw new NotImplementedException("#7");
-        }
     }
 }

@@ -4,13 +4,18 @@ using System.Globalization;
 using System.Text;
 using Encore.BL.Infrastructure;
 using Encore.BL.Interface.Prescription;
+using Encore.CoreExceptions;
+using Encore.DAL.Interface.Interaction;
+using Encore.DAL.Interface.Prescription;
 using Encore.DataContainers.Prescription;
+using Encore.DI;
 
 namespace Encore.BL.Prescription
 {
     /// <summary>
     /// Business object of a patient's device prescription.
-    /// Valid when the prescription names a device and has at least one settings set.
+    /// Valid when the prescription names a device and has at least one settings set. Saved as an interaction of
+    /// the patient with its prescription and settings.
     /// The checksum is the CRC-32 (IEEE 802.3 polynomial, as in zip) over the UTF-8 text
     /// "Device=&lt;device&gt;" followed, for each settings set in order, by "|" and the "id=value" pairs of
     /// that set joined with ";" in ordinal key order (values in invariant culture), written as 8 upper-case
@@ -39,7 +44,16 @@ namespace Encore.BL.Prescription
         /// </summary>
         public void Save(string userName, int prescribedById)
         {
-            throw new NotImplementedException("#7");
+            if (prescribedById > 0)
+            {
+                Data.PrescribedByPersonID = prescribedById;
+            }
+            if (!IsValid)
+            {
+                throw new EncoreException("The device prescription is invalid and cannot be saved.");
+            }
+            ((IInteractionDataAccess)DIContext.GetObject("InteractionDataAccess")).InsertInteraction(Data, userName);
+            ((IDeviceRxDataAccess)DIContext.GetObject("DeviceRxDataAccess")).InsertDevicePrescription(Data);
         }
 
         /// <summary>

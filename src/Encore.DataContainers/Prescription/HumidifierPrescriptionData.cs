@@ -1,25 +1,13 @@
-using System;
-
 namespace Encore.DataContainers.Prescription
 {
     /// <summary>
     /// Prescription of a humidifier for a patient.
     /// </summary>
-    public class HumidifierPrescriptionData : InteractionData
+    public class HumidifierPrescriptionData : EquipmentPrescriptionData
     {
         public HumidifierPrescriptionData()
+            : base(InteractionTypes.Humidifiers, EquipmentType.Humidifier)
         {
-            InteractionType = InteractionTypes.Humidifiers;
-            Equipment = new EquipmentData(EquipmentType.Humidifier);
         }
-
-        public int PrescribedByPersonID { get; set; }
-
-        public Guid PrescribedByPersonGuid { get; set; }
-
-        public string Comments { get; set; }
-
-        /// <summary>The prescribed equipment item.</summary>
-        public EquipmentData Equipment { get; set; }
     }
 }

@@ -33,5 +33,10 @@ namespace Encore.DAL.Interface.Administration
         /// Marks the office inactive.
         /// </summary>
         void RemoveOffice(int officeId);
+
+        /// <summary>
+        /// Gets the time zone of the patient's DME office (offset 0 when the patient has none).
+        /// </summary>
+        EncoreTimeZone GetTimeZoneByPatient(int patientId);
     }
 }
