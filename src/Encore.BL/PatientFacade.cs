@@ -71,7 +71,7 @@ namespace Encore.BL
         /// </summary>
         public int GetPatientCompanyId(int patientId)
         {
-            throw new NotImplementedException("#8");
+            return _patientDataAccess.GetPatientCompanyId(patientId);
         }
 
         #endregion

@@ -27,7 +27,7 @@ namespace Encore.DAL
         {
             Database.Execute("INSERT INTO Prescription (InteractionId, Device, SerialNumber, PrescribedById, Comments, RxState, PrescriptionType, CircuitType, CheckSum) " +
                 "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)",
-                prescription.ID, prescription.Device, prescription.Equipment.SerialNumber, PersonId(prescription.PrescribedByPersonID),
+                prescription.ID, prescription.Device, prescription.Equipment.SerialNumber, Prescriber(prescription.PrescribedByPersonID, prescription.PrescribedByPersonGuid),
                 prescription.Comments, prescription.RxState, prescription.PrescriptionType, prescription.CircuitType, prescription.CheckSum);
             for (int setIndex = 0; setIndex < prescription.DeviceRxSettings.Count; setIndex++)
             {
@@ -44,11 +44,16 @@ namespace Encore.DAL
         {
             Database.Execute("INSERT INTO Prescription (InteractionId, EquipmentId, SerialNumber, PrescribedById, Comments) VALUES (@p0, @p1, @p2, @p3, @p4)",
                 prescription.InteractionID, prescription.Equipment.ID, prescription.Equipment.SerialNumber,
-                PersonId(prescription.PrescribedByPersonID), prescription.Comments);
+                Prescriber(prescription.PrescribedByPersonID, prescription.PrescribedByPersonGuid), prescription.Comments);
         }
 
-        private static object PersonId(int personId)
+        // The prescriber's person id, found by GUID when only the GUID is known (a converted prescription).
+        private static object Prescriber(int personId, Guid personGuid)
         {
+            if (personId <= 0 && personGuid != Guid.Empty)
+            {
+                personId = new PersonDataAccess().GetPersonIDByGuid(personGuid);
+            }
             return personId > 0 ? (object)personId : null;
         }
     }

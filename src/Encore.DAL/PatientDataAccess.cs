@@ -53,6 +53,12 @@ namespace Encore.DAL
             return id == null ? 0 : Convert.ToInt32(id);
         }
 
+        public int GetPatientCompanyId(int patientId)
+        {
+            object companyId = Database.Scalar("SELECT CompanyId FROM Patient WHERE Id = @p0", patientId);
+            return companyId == null ? 0 : Convert.ToInt32(companyId);
+        }
+
         public void SetCMSAchievedNotificationRequiredFlag(int personId)
         {
             Database.Execute("UPDATE Patient SET CMSAchievedNotificationRequired = 1 WHERE PersonId = @p0", personId);

@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Encore.DAL.Interface;
+using Encore.DAL.Interface.ProductSupport;
 using Encore.DataContainers.People;
 using Encore.DataContainers.Security;
 
 namespace Encore.DAL
 {
     /// <summary>
-    /// Data access for user accounts (a person with a user name, password and roles).
+    /// Data access for user accounts (a person with a user name, password and roles); also serves product
+    /// support's look-up of a company's administrators.
     /// </summary>
-    public class SecurityDataAccess : ISecurityDataAccess
+    public class SecurityDataAccess : ISecurityDataAccess, IProductSupportUserDataAccess
     {
         #region Member Variables
 
@@ -55,7 +57,27 @@ namespace Encore.DAL
             Database.Execute("UPDATE UserAccount SET PasswordExpired = 1 WHERE UserName = @p0", userName);
         }
 
+        public IEnumerable<UserPersonProfile> GetCompanyAdminUsersForCompany(int companyId)
+        {
+            return GetUsersWithRole(companyId, EncoreRoleType.CompanyAdministrator);
+        }
+
+        /// <summary>
+        /// Gets the company's active users that hold the role, oldest first.
+        /// </summary>
+        internal List<UserPersonProfile> GetUsersWithRole(int companyId, EncoreRoleType role)
+        {
+            return GetUsers("WHERE p.CompanyId = @p0 AND u.Active = 1 AND EXISTS (SELECT 1 FROM UserRole r WHERE r.PersonId = u.PersonId AND r.RoleType = @p1) ORDER BY p.Id",
+                companyId, role);
+        }
+
         private static UserPersonProfile GetUser(string where, params object[] args)
+        {
+            List<UserPersonProfile> users = GetUsers(where, args);
+            return users.Count == 0 ? null : users[0];
+        }
+
+        private static List<UserPersonProfile> GetUsers(string where, params object[] args)
         {
             List<UserPersonProfile> users = Database.Query(UserSql + where, reader =>
             {
@@ -74,15 +96,12 @@ namespace Encore.DAL
                 user.Active = reader.GetBoolean(8);
                 return user;
             }, args);
-            if (users.Count == 0)
+            foreach (UserPersonProfile user in users)
             {
-                return null;
+                user.Roles.AddRange(Database.Query("SELECT RoleType FROM UserRole WHERE PersonId = @p0 ORDER BY RoleType",
+                    reader => (EncoreRoleType)reader.GetInt32(0), user.WhoAmI.Id));
             }
-
-            UserPersonProfile found = users[0];
-            found.Roles.AddRange(Database.Query("SELECT RoleType FROM UserRole WHERE PersonId = @p0 ORDER BY RoleType",
-                reader => (EncoreRoleType)reader.GetInt32(0), found.WhoAmI.Id));
-            return found;
+            return users;
         }
 
         #endregion

@@ -39,6 +39,9 @@ namespace Encore.DI
             { "EDIImportDataAccess", () => new Encore.DAL.EDIImportDataAccess() },
             { "TherapyDeviceDataAccess", () => new Encore.DAL.TherapyDeviceDataAccess() },
             { "DeviceDefinitionDataAccess", () => new Encore.DAL.DeviceDefinitionDataAccess() },
+            { "EDIExportDataAccess", () => new Encore.DAL.EDIExportDataAccess() },
+            { "UserDataAccess", () => new Encore.DAL.SecurityDataAccess() },
+            { "PatientRecalculationDataAccess", () => new Encore.DAL.PatientRecalculationDataAccess() },
         };
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using Encore.DAL.Interface.EPBulkExport;
+using Encore.DI;
 using Encore.EDI.DataContainers.Types.Interaction;
 
 namespace Encore.BL.EDIBulkExport
@@ -10,19 +12,24 @@ namespace Encore.BL.EDIBulkExport
     /// </summary>
     public class EDIBulkExporter
     {
+        private IEDIExportDataAccess _exportDataAccess;
+
         /// <summary>
         /// Creates the exporter.
         /// </summary>
         public EDIBulkExporter()
         {
+            _exportDataAccess = (IEDIExportDataAccess)DIContext.GetObject("EDIExportDataAccess");
         }
 
         /// <summary>
-        /// Gets the patient's device prescriptions for the data-driven conversion, grouped by device.
+        /// Gets the patient's device prescriptions for the data-driven conversion, keyed by the patient's id.
         /// </summary>
         public IDictionary<int, IList<InteractionBaseDT>> GetDevicePrescriptions_DataDrivenConversion(int patientId)
         {
-            throw new NotImplementedException("#8");
+            Dictionary<int, IList<InteractionBaseDT>> prescriptions = new Dictionary<int, IList<InteractionBaseDT>>();
+            prescriptions.Add(patientId, _exportDataAccess.GetDevicePrescriptions(patientId));
+            return prescriptions;
         }
 
         /// <summary>
@@ -30,7 +37,7 @@ namespace Encore.BL.EDIBulkExport
         /// </summary>
         public IList<AccessoryPrescriptionDT> GetAccessoryPrescriptions_DataDrivenConversion(int patientId)
         {
-            throw new NotImplementedException("#8");
+            return _exportDataAccess.GetAccessoryPrescriptions(patientId);
         }
     }
 }

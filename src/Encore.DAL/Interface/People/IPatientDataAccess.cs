@@ -29,6 +29,11 @@ namespace Encore.DAL.Interface.People
         int GetPatientIDByGuid(Guid personGuid);
 
         /// <summary>
+        /// Gets the id of the patient's company (0 when there is no such patient).
+        /// </summary>
+        int GetPatientCompanyId(int patientId);
+
+        /// <summary>
         /// Marks that the patient of the person needs a notification once the CMS compliance is achieved.
         /// </summary>
         void SetCMSAchievedNotificationRequiredFlag(int personId);
