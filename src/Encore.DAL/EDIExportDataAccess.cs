@@ -13,7 +13,7 @@ using DCInteractionTypes = Encore.DataContainers.InteractionTypes;
 namespace Encore.DAL
 {
     /// <summary>
-    /// Data access of the EDI bulk export: a patient's stored prescriptions read back as 2.x EDI containers whose
+    /// Data access of the EDI bulk export: a patient's stored prescriptions read back as 2.x EDI containers (the second settings set, if any, as SecondarySettings) whose
     /// entity id is the stored interaction's GUID, and the users the export may act as. Equipment prescriptions
     /// name their equipment by description (no external equipment id is known for it).
     /// </summary>
@@ -49,15 +49,15 @@ namespace Encore.DAL
 
         public IList<InteractionBaseDT> GetDevicePrescriptions(int patientId)
         {
-            List<DevicePrescription2DT> prescriptions = Database.Query(PrescriptionSql + "p.Device IS NOT NULL ORDER BY i.Id", reader =>
+            List<DevicePrescription3DT> prescriptions = Database.Query(PrescriptionSql + "p.Device IS NOT NULL ORDER BY i.Id", reader =>
             {
-                DevicePrescription2DT prescription = Fill(new DevicePrescription2DT(), reader);
+                DevicePrescription3DT prescription = Fill(new DevicePrescription3DT(), reader);
                 prescription.PrescribedBy = Guid(reader, 6);
                 prescription.SerialNumber = Text(reader, 7);
                 prescription.Device = reader.GetString(9);
                 prescription.SentViaSmartCard = !reader.IsDBNull(10) && (PrescriptionState)reader.GetInt32(10) == PrescriptionState.Uploaded;
-                prescription.Settings.AddRange(Database.Query("SELECT SettingId, Value, ValueType FROM PrescriptionSetting WHERE InteractionId = @p0 AND SetIndex = 0 ORDER BY SettingId",
-                    setting => new DeviceRxSettingDT { SettingId = setting.GetString(0), Value = Text(setting, 1), ValueType = Text(setting, 2) }, reader.GetInt32(0)));
+                prescription.Settings.AddRange(GetSettings(reader.GetInt32(0), 0));
+                prescription.SecondarySettings.AddRange(GetSettings(reader.GetInt32(0), 1));
                 foreach (PrescriptionHistoryDT history in Database.Query("SELECT PrescriptionType, HistoryDate, PerformedBy FROM PrescriptionHistory WHERE InteractionId = @p0",
                     row => new PrescriptionHistoryDT { PrescriptionType = row.GetInt32(0), HistoryDate = row.GetDateTime(1), PerformedBy = Text(row, 2) }, reader.GetInt32(0)))
                 {
@@ -66,6 +66,12 @@ namespace Encore.DAL
                 return prescription;
             }, patientId);
             return new List<InteractionBaseDT>(prescriptions);
+        }
+
+        private static List<DeviceRxSettingDT> GetSettings(int interactionId, int setIndex)
+        {
+            return Database.Query("SELECT SettingId, Value, ValueType FROM PrescriptionSetting WHERE InteractionId = @p0 AND SetIndex = @p1 ORDER BY SettingId",
+                setting => new DeviceRxSettingDT { SettingId = setting.GetString(0), Value = Text(setting, 1), ValueType = Text(setting, 2) }, interactionId, setIndex);
         }
 
         public IList<AccessoryPrescriptionDT> GetAccessoryPrescriptions(int patientId)

@@ -28,13 +28,13 @@ namespace Encore.DAL
 
         public void AddReminderInteraction(int reminderInteractionId, int reminderId, string userName)
         {
-            Database.Execute("INSERT INTO ReminderInteraction (InteractionId, ReminderId, CreatedBy) VALUES (@p0, @p1, @p2)",
+            Database.Execute("INSERT OR IGNORE INTO ReminderInteraction (InteractionId, ReminderId, CreatedBy) VALUES (@p0, @p1, @p2)",
                 reminderInteractionId, reminderId, userName);
         }
 
         public void AddDownloadPrescriptionLink(int downloadInteractionId, int prescriptionInteractionId, int companyId, string userName)
         {
-            Database.Execute("INSERT INTO DownloadPrescriptionLink (DownloadInteractionId, PrescriptionInteractionId, CompanyId, CreatedBy) VALUES (@p0, @p1, @p2, @p3)",
+            Database.Execute("INSERT OR IGNORE INTO DownloadPrescriptionLink (DownloadInteractionId, PrescriptionInteractionId, CompanyId, CreatedBy) VALUES (@p0, @p1, @p2, @p3)",
                 downloadInteractionId, prescriptionInteractionId, companyId, userName);
         }
     }

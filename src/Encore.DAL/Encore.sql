@@ -122,7 +122,7 @@ CREATE TABLE IF NOT EXISTS Equipment (
 
 -- Status and trial capabilities of therapy devices, by serial number.
 CREATE TABLE IF NOT EXISTS DeviceStatus (
-    SerialNumber TEXT PRIMARY KEY,
+    SerialNumber TEXT NOT NULL PRIMARY KEY,
     FirmwareVersion TEXT,
     UnitModelNumber TEXT,
     AutoTrialCapable INTEGER NOT NULL,

@@ -43,9 +43,9 @@ namespace Encore.Tests
             return prescription;
         }
 
-        private static DevicePrescription2DT Device(Guid prescriber, string cpap)
+        private static DevicePrescription3DT Device(Guid prescriber, string cpap)
         {
-            DevicePrescription2DT device = Prescription(new DevicePrescription2DT { Device = "REMstarPro", SerialNumber = "P-" + cpap, PrescribedBy = prescriber });
+            DevicePrescription3DT device = Prescription(new DevicePrescription3DT { Device = "REMstarPro", SerialNumber = "P-" + cpap, PrescribedBy = prescriber });
             device.Settings.Add(new DeviceRxSettingDT { SettingId = "CPAP", Value = cpap, ValueType = "Decimal" });
             device.PrescriptionHistories.Add(new PrescriptionHistoryDT { PrescriptionType = 1, HistoryDate = new DateTime(2024, 4, 1), PerformedBy = "rt" });
             return device;
@@ -67,7 +67,9 @@ namespace Encore.Tests
 
             Guid prescriber = new Guid(physician.EntityId);
             imported.Device = Device(prescriber, "10.5");
-            imported.SecondDevice = Device(prescriber, "8");
+            DevicePrescription3DT secondDevice = Device(prescriber, "8");
+            secondDevice.SecondarySettings.Add(new DeviceRxSettingDT { SettingId = "CPAP", Value = "9.5", ValueType = "Decimal" });
+            imported.SecondDevice = secondDevice;
             imported.Mask = Prescription(new AccessoryPrescriptionDT
             {
                 InteractionType2 = InteractionTypes.AccPrescription2,
@@ -117,6 +119,8 @@ namespace Encore.Tests
             EncoreIdentity identity = TestCaller.SignIn();
             Imported imported = Import(identity);
             Assert.Equal(3, Prescriptions(imported.PatientId).Count);
+            string settingsSql = "SELECT GROUP_CONCAT(SetIndex || SettingId || '=' || Value || ValueType) || p.CheckSum FROM PrescriptionSetting s JOIN Prescription p ON p.InteractionId = s.InteractionId WHERE s.InteractionId = ";
+            object secondSettings = Database.Scalar(settingsSql + "(SELECT Id FROM Interaction WHERE EntityId = @p0)", imported.SecondDevice.EntityId);
 
             Assert.True(DataDrivenRxConversion.ConvertDataDrivenPrescriptionData(imported.PatientId));
 
@@ -131,6 +135,7 @@ namespace Encore.Tests
             Assert.All(converted, rx => Assert.Equal(imported.ClinicianUserName, rx.Item6));
             Assert.Equal("10.5", Database.Scalar("SELECT Value FROM PrescriptionSetting WHERE InteractionId = @p0 AND SettingId = 'CPAP'", converted[0].Item1));
             Assert.Equal(1L, Database.Scalar("SELECT COUNT(*) FROM PrescriptionHistory WHERE InteractionId = @p0", converted[0].Item1));
+            Assert.Equal(secondSettings, Database.Scalar(settingsSql + "@p0", converted[1].Item1));
             Assert.Equal(converted[2].Item1, Database.Scalar("SELECT InteractionId FROM ReminderInteraction ri JOIN Reminder r ON r.Id = ri.ReminderId WHERE r.PatientId = @p0", imported.PatientId));
         }
 

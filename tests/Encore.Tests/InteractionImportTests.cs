@@ -368,18 +368,26 @@ namespace Encore.Tests
         }
 
         [Fact]
-        public void AnInteractionAlreadyMappedIsNotStoredTwice()
+        public void AnInteractionAlreadyMappedIsNotStoredTwiceNorAreItsLinks()
         {
             EncoreIdentity identity = TestCaller.SignIn();
             PatientDT patient = Patient(EDIDataSourceType.Type2x, new Related());
             ComplianceVICDT vic = VIC(null);
-            patient.Interactions.Add(vic);
-            Import(identity, 1, patient);
+            DevicePrescription2DT rx = Interaction(new DevicePrescription2DT { Device = "REMstarAuto" }, EDIDataSourceType.EP2x);
+            DownloadDT download = Interaction(new DownloadDT(), EDIDataSourceType.EP2x);
+            ReminderDT reminder = new ReminderDT { EntityId = Guid.NewGuid().ToString(), EDIDataSource = EDIDataSourceType.Type2x, ReminderText = "Check VIC", DueDate = new DateTime(2024, 4, 1) };
+            patient.Interactions.AddRange(new InteractionBaseDT[] { vic, rx, download });
+            patient.Reminders.Add(reminder);
+            patient.ReminderInteractions.Add(new ReminderInteractionDT { InteractionGuid = new Guid(vic.EntityId), ReminderGuid = new Guid(reminder.EntityId) });
+            patient.DownloadRxLinks.Add(new DownloadPrescriptionLinkDT { DownloadGUID = new Guid(download.EntityId), PrescriptionGUID = new Guid(rx.EntityId) });
+            Assert.Equal(EDIJobStatus.Success, Import(identity, 1, patient));
 
             Assert.Equal(EDIJobStatus.Success, Import(identity, 2, patient));
 
             Assert.Single(Rows("SELECT Id FROM Interaction WHERE EntityId = @p0", vic.EntityId));
             Assert.Single(Rows("SELECT c.InteractionId FROM ComplianceVIC c JOIN Interaction i ON i.Id = c.InteractionId WHERE i.EntityId = @p0", vic.EntityId));
+            Assert.Single(Rows("SELECT r.ReminderId FROM ReminderInteraction r JOIN Interaction i ON i.Id = r.InteractionId WHERE i.EntityId = @p0", vic.EntityId));
+            Assert.Single(Rows("SELECT l.CompanyId FROM DownloadPrescriptionLink l JOIN Interaction i ON i.Id = l.DownloadInteractionId WHERE i.EntityId = @p0", download.EntityId));
         }
 
         [Fact]

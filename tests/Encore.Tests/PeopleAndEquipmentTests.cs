@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using Encore.BL.Entity;
 using Encore.BulkImport;
+using Encore.DAL;
 using Encore.DAL.Interface;
 using Encore.DataContainers;
 using Encore.DataContainers.Security;
@@ -206,7 +207,9 @@ namespace Encore.Tests
                 TotalAutoTrialDays = 7
             };
 
-            CreateEntities.CreateDeviceStatusData(new List<DeviceStatusDT> { status, DeviceStatus("2.2") });
+            DeviceStatusDT withoutSerialNumber = DeviceStatus("2.0");
+            withoutSerialNumber.SerialNumber = null;
+            CreateEntities.CreateDeviceStatusData(new List<DeviceStatusDT> { withoutSerialNumber, status, DeviceStatus("2.2") });
             CreateEntities.CreateAutoIQTrialStatusData(new List<AutoIQTrialStatusDT> { trial });
 
             DeviceStatusDataContainer stored = StoredStatus(status.SerialNumber);
@@ -219,6 +222,7 @@ namespace Encore.Tests
             Assert.False(storedTrial.GPAPCapable);
             Assert.Equal(7, storedTrial.TotalAutoIQTrialDays);
             Assert.Null(StoredStatus(Guid.NewGuid().ToString("N")));
+            Assert.Null(Database.Scalar("SELECT 1 FROM DeviceStatus WHERE SerialNumber IS NULL"));
         }
 
         [Fact]

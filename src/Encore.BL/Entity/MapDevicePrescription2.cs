@@ -81,7 +81,7 @@ namespace Encore.BL.Entity
         #region Internal Methods
 
         /// <summary>
-        /// Maps device, serial number, prescriber, state and the (first) settings set of the container onto the prescription.
+        /// Maps device, serial number, prescriber, state and the settings sets of the container onto the prescription.
         /// </summary>
         internal static void MapPrescription(DevicePrescription2DT container, DeviceRxData deviceRxData,
             BulkImportFacade bulkImportFacade, int companyId)
@@ -112,6 +112,12 @@ namespace Encore.BL.Entity
 
             deviceRxData.CreatePrescription();
             AssignDeviceSettings(container.Settings, deviceRxData.DeviceRxSettings[deviceRxData.DeviceRxSettings.Count - 1]);
+            DevicePrescription3DT container3 = container as DevicePrescription3DT;
+            if (container3 != null && container3.SecondarySettings != null && container3.SecondarySettings.Count > 0)
+            {
+                deviceRxData.CreatePrescription();
+                AssignDeviceSettings(container3.SecondarySettings, deviceRxData.DeviceRxSettings[deviceRxData.DeviceRxSettings.Count - 1]);
+            }
         }
 
         /// <summary>

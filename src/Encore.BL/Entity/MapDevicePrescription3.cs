@@ -59,11 +59,6 @@ namespace Encore.BL.Entity
                 {
                     DeviceRxData deviceRxData = (DeviceRxData)_interactionBase;
                     MapDevicePrescription2.MapPrescription(_devicePrescriptionContainer, deviceRxData, _bulkImportFacade, companyId);
-                    if (_devicePrescriptionContainer.SecondarySettings != null && _devicePrescriptionContainer.SecondarySettings.Count > 0)
-                    {
-                        deviceRxData.CreatePrescription();
-                        MapDevicePrescription2.AssignDeviceSettings(_devicePrescriptionContainer.SecondarySettings, deviceRxData.DeviceRxSettings[deviceRxData.DeviceRxSettings.Count - 1]);
-                    }
                     MapDevicePrescription2.FinishPrescription(deviceRxData);
                     this._interactionBase = deviceRxData;
                 }
