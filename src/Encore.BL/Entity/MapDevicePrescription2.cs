@@ -78,12 +78,12 @@ namespace Encore.BL.Entity
 
         #endregion
 
-        #region Internal Methods
+        #region Private Methods
 
         /// <summary>
         /// Maps device, serial number, prescriber, state and the settings sets of the container onto the prescription.
         /// </summary>
-        internal static void MapPrescription(DevicePrescription2DT container, DeviceRxData deviceRxData,
+        private static void MapPrescription(DevicePrescription2DT container, DeviceRxData deviceRxData,
             BulkImportFacade bulkImportFacade, int companyId)
         {
             if (String.IsNullOrWhiteSpace(container.Device))
@@ -123,7 +123,7 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Adds one DeviceRxSetting per container setting to the settings set.
         /// </summary>
-        internal static void AssignDeviceSettings(List<DeviceRxSettingDT> settings, Dictionary<string, DeviceRxSetting> target)
+        private static void AssignDeviceSettings(List<DeviceRxSettingDT> settings, Dictionary<string, DeviceRxSetting> target)
         {
             if (settings == null)
             {
@@ -143,7 +143,7 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Adds the default settings, then checks the prescription and sets its checksum.
         /// </summary>
-        internal static void FinishPrescription(DeviceRxData deviceRxData)
+        private static void FinishPrescription(DeviceRxData deviceRxData)
         {
             DevicePrescriptionUtilities.AddDeviceSettings(deviceRxData);
             IDeviceRxBO deviceRxBO = (IDeviceRxBO)DIContext.GetObject("DeviceRxBO");
@@ -154,10 +154,6 @@ namespace Encore.BL.Entity
             }
             deviceRxData.CheckSum = deviceRxBO.CalculateChecksum();
         }
-
-        #endregion
-
-        #region Private Methods
 
         private static Type GetValueType(DeviceRxSettingDT setting)
         {
