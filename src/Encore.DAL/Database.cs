@@ -52,13 +52,21 @@ namespace Encore.DAL
                 {
                     string connectionString = Config.GetString("EncoreDatabase", "Data Source=Encore.db");
                     SqliteConnection connection = new SqliteConnection(connectionString);
-                    connection.Open();
-                    using (SqliteCommand pragma = connection.CreateCommand())
+                    try
                     {
-                        pragma.CommandText = "PRAGMA busy_timeout = 30000; PRAGMA foreign_keys = ON;";
-                        pragma.ExecuteNonQuery();
+                        connection.Open();
+                        using (SqliteCommand pragma = connection.CreateCommand())
+                        {
+                            pragma.CommandText = "PRAGMA busy_timeout = 30000; PRAGMA foreign_keys = ON;";
+                            pragma.ExecuteNonQuery();
+                        }
+                        ApplySchema(connection, connectionString);
                     }
-                    ApplySchema(connection, connectionString);
+                    catch
+                    {
+                        connection.Dispose();
+                        throw;
+                    }
                     _connection = connection;
                 }
                 return _connection;

@@ -6,7 +6,7 @@ using Encore.DataContainers;
 namespace Encore.DAL
 {
     /// <summary>
-    /// Data access for the private-label device definitions imported for a company.
+    /// Data access for the private-label device definitions imported for a company and their settings.
     /// </summary>
     public class DeviceDefinitionDataAccess : IDeviceDefinitionDataAccess
     {
@@ -18,8 +18,13 @@ namespace Encore.DAL
 
         public void InsertImportedDevice(ImportedDevice device, string userName, int companyId)
         {
-            Database.Execute("INSERT OR IGNORE INTO ImportedDevice (CompanyId, DeviceCode, CreatedBy, CreatedOn) VALUES (@p0, @p1, @p2, @p3)",
-                companyId, device.DeviceCode, userName, DateTime.UtcNow);
+            Database.Execute("INSERT OR IGNORE INTO ImportedDevice (CompanyId, DeviceCode, Name, Manufacturer, CreatedBy, CreatedOn) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                companyId, device.DeviceCode, device.Name, device.Manufacturer, userName, DateTime.UtcNow);
+            foreach (ImportedDeviceSetting setting in device.Settings)
+            {
+                Database.Execute("INSERT OR IGNORE INTO ImportedDeviceSetting (CompanyId, DeviceCode, SettingId, ValueType, MinValue, MaxValue) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                    companyId, device.DeviceCode, setting.Id, setting.ValueType, setting.MinValue, setting.MaxValue);
+            }
         }
     }
 }

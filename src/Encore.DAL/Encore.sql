@@ -90,7 +90,7 @@ CREATE TABLE IF NOT EXISTS InsuranceProvider (
 
 -- People and equipment (#5)
 
--- User accounts of persons. PasswordHash is the hex SHA-256 of the salt bytes followed by the UTF-8 password.
+-- User accounts of persons. PasswordHash is the hex PBKDF2-HMAC-SHA256 (600000 iterations, 32 bytes) of the password with the salt.
 CREATE TABLE IF NOT EXISTS UserAccount (
     PersonId INTEGER PRIMARY KEY REFERENCES Person(Id),
     UserName TEXT NOT NULL UNIQUE,
@@ -141,13 +141,25 @@ CREATE TABLE IF NOT EXISTS DeviceStatus (
     ContinuousTherapyHoursAchieved INTEGER NOT NULL
 );
 
--- Private-label device definitions imported for a company.
+-- Private-label device definitions imported for a company, with the settings each one defines.
 CREATE TABLE IF NOT EXISTS ImportedDevice (
     CompanyId INTEGER NOT NULL,
     DeviceCode TEXT NOT NULL,
+    Name TEXT NOT NULL,
+    Manufacturer TEXT,
     CreatedBy TEXT,
     CreatedOn TEXT NOT NULL,
     PRIMARY KEY (CompanyId, DeviceCode)
+);
+
+CREATE TABLE IF NOT EXISTS ImportedDeviceSetting (
+    CompanyId INTEGER NOT NULL,
+    DeviceCode TEXT NOT NULL,
+    SettingId TEXT NOT NULL,
+    ValueType TEXT NOT NULL,
+    MinValue TEXT,
+    MaxValue TEXT,
+    PRIMARY KEY (CompanyId, DeviceCode, SettingId)
 );
 
 -- Patients, reminders, notes, settings and EDI jobs (#6)

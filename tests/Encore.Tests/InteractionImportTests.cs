@@ -202,6 +202,9 @@ namespace Encore.Tests
             PatientDT patient = Patient(EDIDataSourceType.Type1800, related);
             DevicePrescriptionDT smartCardRx = DevicePrescription(related, true);
             DevicePrescriptionDT newRx = DevicePrescription(related, false);
+            DevicePrescriptionDT autoSVRx = DevicePrescription(related, false);
+            autoSVRx.DeviceType = DeviceTypes.BiPAPautoSV;
+            autoSVRx.Settings.Add(new DeviceSettingsDataDT { DeviceSettingDefinition = DeviceSettingsTypes.PRVelvetShape, Value = "1" });
             AccessoryPrescriptionDT accessoryRx = Interaction(new AccessoryPrescriptionDT
             {
                 InteractionType = EDIInteractionTypes.SensorPrescription2,
@@ -215,7 +218,7 @@ namespace Encore.Tests
             PatientContactDT contact = Contact(EDIDataSourceType.EP18i, "Follow-up");
             contact.ContactReasonGUID = Guid.NewGuid();
             FOSQDT fosq = Interaction(new FOSQDT { Questions = Answers(4, 3, 0, 2) }, EDIDataSourceType.EP18i);
-            patient.Interactions.AddRange(new InteractionBaseDT[] { smartCardRx, newRx, accessoryRx, contact, fosq });
+            patient.Interactions.AddRange(new InteractionBaseDT[] { smartCardRx, newRx, autoSVRx, accessoryRx, contact, fosq });
 
             Assert.Equal(EDIJobStatus.Success, Import(identity, 1, patient));
 
@@ -238,6 +241,9 @@ namespace Encore.Tests
             Dictionary<string, object> unsent = StoredInteraction(identity, newRx.EntityId, InteractionTypes.Device);
             Assert.Equal((long)PrescriptionState.NewOrUnsent, Row("Prescription", "InteractionId", unsent["Id"])["RxState"]);
             Assert.Empty(Rows("SELECT * FROM PrescriptionHistory WHERE InteractionId = @p0", unsent["Id"]));
+            Dictionary<string, object> autoSV = StoredInteraction(identity, autoSVRx.EntityId, InteractionTypes.Device);
+            Assert.Equal("BiPAPAutoSVSmartCard", Row("Prescription", "InteractionId", autoSV["Id"])["Device"]);
+            Assert.Equal("1", Settings(autoSV["Id"], 0)["RampEnabled"]);
 
             Dictionary<string, object> accessory = StoredInteraction(identity, accessoryRx.EntityId, InteractionTypes.Accessories);
             Assert.Equal(UtcDay, Date(accessory["InteractionTime"]));
@@ -338,7 +344,7 @@ namespace Encore.Tests
             Assert.Equal(vic.Checkcode, storedVic["Checkcode"]);
             Assert.Equal(24L, storedVic["DaysMoreThan4Hours"]);
             Dictionary<string, object> storedVic90Interaction = StoredInteraction(identity, vic90.EntityId, InteractionTypes.ImportPatientVIC90);
-            Assert.Equal(Time, Date(storedVic90Interaction["InteractionTime"]));
+            Assert.Equal(UtcTime, Date(storedVic90Interaction["InteractionTime"]));
             Dictionary<string, object> storedVic90 = Row("ComplianceVIC90", "InteractionId", storedVic90Interaction["Id"]);
             Assert.Equal(new object[] { "V90-1", 75L, 28L, 1L }, new[] { "VIC90Code", "CompliantDaysIn90DayPeriod", "CompliantDaysIn30DayPeriod", "NinetyDayRangeAchieved" }.Select(column => storedVic90[column]));
 

@@ -59,6 +59,22 @@ namespace Encore.Tests
         }
 
         [Fact]
+        public void HandleSettingConversionIssuesReplacesRampShapeWithRampEnabled()
+        {
+            DeviceRxData prescription = new DeviceRxData();
+            prescription.Device = "REMstarPR";
+            prescription.CreatePrescription();
+            prescription.DeviceRxSettings[0].Add("Mode", new DeviceRxSetting("Mode", typeof(string), "ModeCPAP"));
+            prescription.DeviceRxSettings[0].Add("ModeAttribute", new DeviceRxSetting("ModeAttribute", typeof(string), "None"));
+            prescription.DeviceRxSettings[0].Add("RampShape", new DeviceRxSetting("RampShape", typeof(int), 1));
+
+            LegacyPrescriptionMapper.HandleSettingConversionIssues(ref prescription);
+
+            Assert.Equal(1, prescription.DeviceRxSettings[0]["RampEnabled"].CurrentValue);
+            Assert.False(prescription.DeviceRxSettings[0].ContainsKey("RampShape"));
+        }
+
+        [Fact]
         public void HandleSettingConversionIssuesKeepsFractionalRiseTimeForSynchrony()
         {
             DeviceRxData prescription = new DeviceRxData();

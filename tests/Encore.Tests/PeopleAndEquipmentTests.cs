@@ -72,7 +72,7 @@ namespace Encore.Tests
 
         private static string DeviceFile(string deviceCode)
         {
-            return "DeviceCode=" + deviceCode + "\nName=Private Label " + deviceCode + "\nSetting=Pressure;Int32;4;20\n";
+            return "DeviceCode=" + deviceCode + "\nName=Private Label " + deviceCode + "\nManufacturer=Acme Medical\nSetting=Pressure;Int32;4;20\nSetting=Label;String;;\n";
         }
 
         private static DeviceStatusDataContainer StoredStatus(string serialNumber)
@@ -237,6 +237,9 @@ namespace Encore.Tests
             });
 
             Assert.Equal(new[] { "PL-A", "PL-B" }, ImportedDeviceCodes(identity));
+            Assert.Equal(new[] { "Private Label PL-A Acme Medical Label String  ", "Private Label PL-A Acme Medical Pressure Int32 4 20" },
+                Database.Query("SELECT d.Name, d.Manufacturer, s.SettingId, s.ValueType, s.MinValue, s.MaxValue FROM ImportedDevice d JOIN ImportedDeviceSetting s ON s.CompanyId = d.CompanyId AND s.DeviceCode = d.DeviceCode " +
+                    "WHERE d.CompanyId = @p0 AND d.DeviceCode = @p1 ORDER BY s.SettingId", reader => string.Join(" ", Enumerable.Range(0, 6).Select(i => reader.GetString(i))), identity.CompanyId, "PL-A"));
         }
 
         #endregion
@@ -290,17 +293,23 @@ namespace Encore.Tests
         }
 
         [Fact]
-        public void EquipmentWithAnExistingDescriptionIsNotAddedTwice()
+        public void EquipmentWithAnExistingDescriptionOrExternalIdIsNotAddedTwice()
         {
             EncoreIdentity identity = TestCaller.SignIn();
             Equipment first = Equipment(EDIEquipmentType.Mask, "Nasal pillows");
             Equipment second = Equipment(EDIEquipmentType.Mask, "Nasal pillows");
+            Equipment third = Equipment(EDIEquipmentType.Humidifier, "Humidifier X");
+            third.ExternalID = "EXT-X";
+            Equipment fourth = Equipment(EDIEquipmentType.Humidifier, "Humidifier X2");
+            fourth.ExternalID = "EXT-X";
 
-            List<ImportedEquipment> imported = CreateEntities.CreateEquipmentItems(new List<Equipment> { first, second });
+            List<ImportedEquipment> imported = CreateEntities.CreateEquipmentItems(new List<Equipment> { first, second, third, fourth });
 
             Assert.Equal(imported[0].Id, imported[1].Id);
-            EquipmentListItem item = Assert.Single(EntityImportTests.List<EquipmentListItem>(identity.CompanyId, EntityType.Equipment));
-            Assert.Equal(item.EquipmentGuid, BulkImportFacade.Factory().GetImportEntityEncoreAnywhereGUID(identity.CompanyId, EntityType.Equipment, second.EquipmentGUID.ToString()));
+            Assert.Equal(imported[2].Id, imported[3].Id);
+            List<EquipmentListItem> items = EntityImportTests.List<EquipmentListItem>(identity.CompanyId, EntityType.Equipment);
+            Assert.Equal(2, items.Count);
+            Assert.Equal(items[0].EquipmentGuid, BulkImportFacade.Factory().GetImportEntityEncoreAnywhereGUID(identity.CompanyId, EntityType.Equipment, second.EquipmentGUID.ToString()));
         }
 
         [Fact]

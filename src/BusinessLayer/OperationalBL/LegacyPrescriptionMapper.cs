@@ -1161,7 +1161,7 @@ namespace Encore.BL.Entity
                         devicePrescriptionX.DeviceRxSettings[0].Add("RampEnabled", RampEnabled);
                     }
 
-                    devicePrescriptionX.DeviceRxSettings[0].Remove("RampeShape");
+                    devicePrescriptionX.DeviceRxSettings[0].Remove("RampShape");
                 }
 
             }

@@ -19,6 +19,8 @@ namespace Encore.BL.Security
         #region Member Variables
 
         private const int SaltLength = 16;
+        private const int HashLength = 32;
+        private const int HashIterations = 600000;
 
         private IPersonDataAccess _personDataAccess;
         private ISecurityDataAccess _securityDataAccess;
@@ -60,11 +62,8 @@ namespace Encore.BL.Security
             userPersonProfile.ExternalId = externalId;
 
             byte[] salt = RandomNumberGenerator.GetBytes(SaltLength);
-            byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
-            byte[] salted = new byte[salt.Length + passwordBytes.Length];
-            salt.CopyTo(salted, 0);
-            passwordBytes.CopyTo(salted, salt.Length);
-            _securityDataAccess.InsertUser(userPersonProfile, Convert.ToHexString(salt), Convert.ToHexString(SHA256.HashData(salted)));
+            byte[] hash = Rfc2898DeriveBytes.Pbkdf2(password, salt, HashIterations, HashAlgorithmName.SHA256, HashLength);
+            _securityDataAccess.InsertUser(userPersonProfile, Convert.ToHexString(salt), Convert.ToHexString(hash));
         }
 
         /// <summary>

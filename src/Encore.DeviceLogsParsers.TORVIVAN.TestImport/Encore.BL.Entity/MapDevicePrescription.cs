@@ -122,7 +122,7 @@ namespace Encore.BL.Entity
                     deviceRxType = "BiPAPAutoMSeries";
                     break;
                 case DeviceTypes.BiPAPautoSV:
-                    deviceRxType = "BiPAPautoSVSmartCard";
+                    deviceRxType = "BiPAPAutoSVSmartCard";
                     break;
                 case DeviceTypes.BiPAPAutoSVHeartPAP:
                     deviceRxType = "BiPAPAutoSV_HeartPAP";
@@ -269,7 +269,7 @@ namespace Encore.BL.Entity
             modeAttribute = string.Empty;
 
             DeviceSettingsDataDT pressureSupportSetting = null;
-            foreach (DeviceSettingsDataDT d in deviceSettings)
+            foreach (DeviceSettingsDataDT d in deviceSettings ?? new List<DeviceSettingsDataDT>())
             {
                 if (d.DeviceSettingDefinition == DeviceSettingsTypes.SettingPressureSupport ||
                     d.DeviceSettingDefinition == DeviceSettingsTypes.SettingPressureSupport2 ||

@@ -21,7 +21,7 @@ namespace Encore.BL.DeviceDefinition.Parser
     ///                                   Int32/Decimal and empty for String)
     /// </code>
     /// Keys are case sensitive; any other line makes the file invalid. A valid file is stored as an ImportedDevice
-    /// through IDeviceDefinitionDataAccess; an invalid one raises an EncoreException naming the line.
+    /// (code, name, manufacturer and settings) through IDeviceDefinitionDataAccess; an invalid one raises an EncoreException naming the line.
     /// </summary>
     public class DeviceDefinitionImporter
     {
@@ -54,6 +54,7 @@ namespace Encore.BL.DeviceDefinition.Parser
         {
             Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.Ordinal);
             HashSet<string> settingIds = new HashSet<string>(StringComparer.Ordinal);
+            List<ImportedDeviceSetting> settings = new List<ImportedDeviceSetting>();
             string line;
             int lineNumber = 0;
 
@@ -86,7 +87,7 @@ namespace Encore.BL.DeviceDefinition.Parser
                         values.Add(key, value);
                         break;
                     case "Setting":
-                        ParseSetting(value, lineNumber, settingIds);
+                        settings.Add(ParseSetting(value, lineNumber, settingIds));
                         break;
                     default:
                         throw Invalid(lineNumber, "unknown key '" + key + "'");
@@ -113,10 +114,15 @@ namespace Encore.BL.DeviceDefinition.Parser
 
             ImportedDevice device = new ImportedDevice();
             device.DeviceCode = deviceCode;
+            device.Name = name;
+            string manufacturer;
+            values.TryGetValue("Manufacturer", out manufacturer);
+            device.Manufacturer = manufacturer;
+            device.Settings = settings;
             return device;
         }
 
-        private static void ParseSetting(string value, int lineNumber, HashSet<string> settingIds)
+        private static ImportedDeviceSetting ParseSetting(string value, int lineNumber, HashSet<string> settingIds)
         {
             string[] parts = value.Split(';');
             if (parts.Length != 4)
@@ -174,6 +180,7 @@ namespace Encore.BL.DeviceDefinition.Parser
                 default:
                     throw Invalid(lineNumber, "unknown setting type '" + type + "'");
             }
+            return new ImportedDeviceSetting { Id = id, ValueType = type, MinValue = min, MaxValue = max };
         }
 
         private static EncoreException Invalid(int lineNumber, string reason)

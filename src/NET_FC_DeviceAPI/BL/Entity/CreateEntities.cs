@@ -838,7 +838,7 @@ namespace Encore.BL.Entity
                             importEqiuipment = new ImportedEquipment();
                             importEqiuipment.Description = equipment.Description;
                             importEqiuipment.Type = equipment.EquipmentType;
-                            importEqiuipment.Id = eaEquipment.Data.ID;
+                            importEqiuipment.Id = id;
                             importedEquipments.Add(importEqiuipment);
 
                             if (equipment.EquipmentGUID != Guid.Empty)
@@ -1192,13 +1192,12 @@ namespace Encore.BL.Entity
                                             throw;
                                         }
                                     }
-
-                                    importedEntity = new ImportedEntity();
-                                    importedEntity.EntityId = off.EntityId;
-                                    importedEntity.EAGuid = office.OfficeGuid;
-                                    importedEntities.Add(importedEntity);
                                 }
 
+                                importedEntity = new ImportedEntity();
+                                importedEntity.EntityId = off.EntityId;
+                                importedEntity.EAGuid = office.OfficeGuid;
+                                importedEntities.Add(importedEntity);
                             }
                             else
                             {

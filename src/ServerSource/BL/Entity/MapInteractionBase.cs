@@ -286,7 +286,7 @@ namespace Encore.BL.Entity
 				case Encore.DataContainers.InteractionTypes.ComplianceVIC90:
 					ComplianceVIC90InteractionData complianceVIC90InteractionData = new ComplianceVIC90InteractionData();
 					complianceVIC90InteractionData.EntityId = _interactionContainer.EntityId;
-					complianceVIC90InteractionData.InteractionTime = _interactionContainer.InteractionTime;
+					complianceVIC90InteractionData.InteractionTime = modifiedInteractionTime;
 					complianceVIC90InteractionData.LastUpdateTime = _interactionContainer.LastUpdate;
 					_interactionBase = complianceVIC90InteractionData;
 					break;
