@@ -7,11 +7,6 @@ namespace Encore.DataContainers
     /// </summary>
     public class ImportedDevice
     {
-        public ImportedDevice()
-        {
-            Settings = new List<ImportedDeviceSetting>();
-        }
-
         public string DeviceCode { get; set; }
 
         public string Name { get; set; }
