@@ -88,7 +88,7 @@ CREATE TABLE IF NOT EXISTS InsuranceProvider (
     Active INTEGER NOT NULL DEFAULT 1
 );
 
--- People and equipment (#5)
+-- People and equipment
 
 -- User accounts of persons. PasswordHash is the hex PBKDF2-HMAC-SHA256 (600000 iterations, 32 bytes) of the password with the salt.
 CREATE TABLE IF NOT EXISTS UserAccount (
@@ -162,7 +162,7 @@ CREATE TABLE IF NOT EXISTS ImportedDeviceSetting (
     PRIMARY KEY (CompanyId, DeviceCode, SettingId)
 );
 
--- Patients, reminders, notes, settings and EDI jobs (#6)
+-- Patients, reminders, notes, settings and EDI jobs
 
 -- A patient is a person (PersonId) of a DME office; the physicians and the primary clinician are persons,
 -- the sleep lab an office. Gender, MaritalStatus and PreferredContactMethod are Encore.DataContainers values.
@@ -285,7 +285,7 @@ CREATE TABLE IF NOT EXISTS PatientSummary (
     UpdatedOn TEXT NOT NULL
 );
 
--- Interactions (#7)
+-- Interactions
 
 -- A patient's interactions of every type (InteractionType: Encore.DataContainers.InteractionTypes); CreatedBy is the
 -- name of the user who stored it, EntityId the id in the external system.

@@ -11,7 +11,7 @@ namespace Encore.DI
     {
         private static readonly Dictionary<string, Func<object>> _objects = new Dictionary<string, Func<object>>
         {
-            // name -> own class; filled as classes arrive
+            // name -> own class
             { "ShortFOSQ", () => new Encore.BL.ShortFOSQ.ShortFOSQ() },
             { "FOSQ", () => new Encore.BL.FOSQ.FOSQ() },
             { "ESS", () => new Encore.BL.ESS.ESS() },

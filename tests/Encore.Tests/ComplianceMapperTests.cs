@@ -11,7 +11,7 @@ using Xunit;
 namespace Encore.Tests
 {
     /// <summary>
-    /// The compliance mappers (phone-in, VIC, VIC90) that J14 rests on.
+    /// The compliance mappers (phone-in, VIC, VIC90) that the 2.x patient import rests on.
     /// </summary>
     public class ComplianceMapperTests
     {

@@ -19,7 +19,7 @@ using Office = Encore.EDI.DataContainers.Types.BusinessUnits.Office;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J16: a patient's stored prescriptions converted to data-driven prescriptions.
+    /// A patient's stored prescriptions converted to data-driven prescriptions.
     /// </summary>
     public class DataDrivenRxConversionTests
     {

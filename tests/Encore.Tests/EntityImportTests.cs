@@ -20,7 +20,7 @@ using Office = Encore.EDI.DataContainers.Types.BusinessUnits.Office;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J3-J6 and J15: offices, sleep labs, physicians and insurance providers imported and listed.
+    /// Offices, sleep labs, physicians and insurance providers imported and listed.
     /// </summary>
     public class EntityImportTests
     {
@@ -86,7 +86,7 @@ namespace Encore.Tests
 
         #endregion
 
-        #region Jobs
+        #region Imports
 
         [Fact]
         public void OfficesAreImportedAndListed()

@@ -6,7 +6,7 @@ using Xunit;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J1: error text for the log.
+    /// Error text for the log.
     /// </summary>
     public class ErrorInformationTests
     {

@@ -25,7 +25,7 @@ using Office = Encore.EDI.DataContainers.Types.BusinessUnits.Office;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J13 and J14 with interactions: every interaction type of a 1.8 and a 2.x patient stored, linked and mapped,
+    /// Every interaction type of a 1.8 and a 2.x patient stored, linked and mapped,
     /// and the EDI job status they lead to.
     /// </summary>
     public class InteractionImportTests
@@ -192,7 +192,7 @@ namespace Encore.Tests
 
         #endregion
 
-        #region Jobs
+        #region Imports
 
         [Fact]
         public void InteractionsOfA18PatientAreStored()

@@ -8,7 +8,7 @@ using Zentevik.Obtedex.TherapyDataContainers;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J2: legacy prescription setting mapping.
+    /// Legacy prescription setting mapping.
     /// </summary>
     public class LegacyPrescriptionMapperTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J17: map downloaded therapy device data.
+    /// Map downloaded therapy device data.
     /// </summary>
     public class MapTDDTests
     {

@@ -20,7 +20,7 @@ using Office = Encore.EDI.DataContainers.Types.BusinessUnits.Office;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J13 and J14 without interactions: patients of a 1.8 and a 2.x source imported with their reminders, notes,
+    /// Patients of a 1.8 and a 2.x source imported with their reminders, notes,
     /// settings and inactive days, and the EDI job of each patient.
     /// </summary>
     public class PatientImportTests
@@ -124,7 +124,7 @@ namespace Encore.Tests
 
         #endregion
 
-        #region Jobs
+        #region Imports
 
         [Fact]
         public void PatientsOfA18SourceAreImportedWithTheirReminders()

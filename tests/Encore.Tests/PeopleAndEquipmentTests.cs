@@ -24,7 +24,7 @@ using OfficeType = Encore.EDI.DataContainers.OfficeType;
 namespace Encore.Tests
 {
     /// <summary>
-    /// J7-J12 and J15: equipment, clinicians, clinical assistants, users, device status and private-label devices
+    /// Equipment, clinicians, clinical assistants, users, device status and private-label devices
     /// imported and listed.
     /// </summary>
     public class PeopleAndEquipmentTests
@@ -88,7 +88,7 @@ namespace Encore.Tests
 
         #endregion
 
-        #region Jobs
+        #region Imports
 
         [Fact]
         public void EquipmentItemsAreImportedAndListed()
