@@ -58,7 +58,7 @@ namespace Encore.BL.Entity
 
             Security.UserFacade userFacade = Security.UserFacade.Factory();
             BulkImportFacade importExportFacade = BulkImportFacade.Factory();
-            Security.UserManagement user = new Security.UserManagement();
+            Security.UserManagement userManagement = new Security.UserManagement();
             ImportedUserEntity importedUserEntity = null;
             UserPersonProfile userPersonProfile = null;
             Person person = null;
@@ -77,27 +77,27 @@ namespace Encore.BL.Entity
                     if (!importExportFacade.DoesEntityMappingExist(identity.CompanyId, entityMapping))
                     {
                         if (!string.IsNullOrEmpty(clinician.ExternalID) &&
-                            !user.IsUserExternalIDUnique(clinician.ExternalID, identity.CompanyId))
+                            !userManagement.IsUserExternalIDUnique(clinician.ExternalID, identity.CompanyId))
                         {
-                            Guid patientGuid = Guid.Empty;
+                            Guid userGuid = Guid.Empty;
                             string username = string.Empty;
                             int id = 0;
 
-                            user.GetUserMappingByExternalID(clinician.ExternalID,
-                                identity.CompanyId, out patientGuid, out id, out username);
+                            userManagement.GetUserMappingByExternalID(clinician.ExternalID,
+                                identity.CompanyId, out userGuid, out id, out username);
 
-                            if (patientGuid == Guid.Empty || string.IsNullOrEmpty(username))
+                            if (userGuid == Guid.Empty || string.IsNullOrEmpty(username))
                             {
                                 throw new EncoreException("Unable to retireve existing Clinician's username and guid for a Clinician mapped on external id");
                             }
 
                             importedUserEntity = new ImportedUserEntity();
                             importedUserEntity.EntityId = clinician.EntityId;
-                            importedUserEntity.EAGuid = patientGuid;
+                            importedUserEntity.EAGuid = userGuid;
                             importedUserEntity.Username = username;
                             importedEntities.Add(importedUserEntity);
 
-                            entityMapping.EAGuid = patientGuid;
+                            entityMapping.EAGuid = userGuid;
                             importExportFacade.AddEntityMapping(identity.Name, identity.CompanyId, entityMapping);
                         }
                         else 
@@ -188,7 +188,7 @@ namespace Encore.BL.Entity
 
             Security.UserFacade userFacade = Security.UserFacade.Factory();
             BulkImportFacade importExportFacade = BulkImportFacade.Factory();
-            Security.UserManagement user = new Security.UserManagement();
+            Security.UserManagement userManagement = new Security.UserManagement();
             ImportedUserEntity importedUserEntity = null;
             UserPersonProfile userPersonProfile = null;
             Person person = null;
@@ -207,27 +207,27 @@ namespace Encore.BL.Entity
                     if (!importExportFacade.DoesEntityMappingExist(identity.CompanyId, entityMapping))
                     {
                         if (!string.IsNullOrEmpty(clinicalAssistant.ExternalID) &&
-                            !user.IsUserExternalIDUnique(clinicalAssistant.ExternalID, identity.CompanyId))
+                            !userManagement.IsUserExternalIDUnique(clinicalAssistant.ExternalID, identity.CompanyId))
                         {
-                            Guid patientGuid = Guid.Empty;
+                            Guid userGuid = Guid.Empty;
                             string username = string.Empty;
                             int id = 0;
 
-                            user.GetUserMappingByExternalID(clinicalAssistant.ExternalID,
-                                identity.CompanyId, out patientGuid, out id, out username);
+                            userManagement.GetUserMappingByExternalID(clinicalAssistant.ExternalID,
+                                identity.CompanyId, out userGuid, out id, out username);
 
-                            if (patientGuid == Guid.Empty || string.IsNullOrEmpty(username))
+                            if (userGuid == Guid.Empty || string.IsNullOrEmpty(username))
                             {
                                 throw new EncoreException("Unable to retireve existing Clinical Assistant's username and guid for a clinicalAssistant mapped on external id");
                             }
 
                             importedUserEntity = new ImportedUserEntity();
                             importedUserEntity.EntityId = clinicalAssistant.EntityId;
-                            importedUserEntity.EAGuid = patientGuid;
+                            importedUserEntity.EAGuid = userGuid;
                             importedUserEntity.Username = username;
                             importedEntities.Add(importedUserEntity);
 
-                            entityMapping.EAGuid = patientGuid;
+                            entityMapping.EAGuid = userGuid;
                             importExportFacade.AddEntityMapping(identity.Name, identity.CompanyId, entityMapping);
                         }
                         else
@@ -322,7 +322,7 @@ namespace Encore.BL.Entity
 
             Security.UserFacade userFacade = Security.UserFacade.Factory();
             BulkImportFacade importExportFacade = BulkImportFacade.Factory();
-            Security.UserManagement user = new Security.UserManagement();
+            Security.UserManagement userManagement = new Security.UserManagement();
             ImportedUserEntity importedUserEntity = null;
             UserPersonProfile userPersonProfile = null;
             Person person = null;
@@ -330,24 +330,24 @@ namespace Encore.BL.Entity
             EncoreIdentity identity = (EncoreIdentity)Thread.CurrentPrincipal.Identity;
             ISecurityDataAccess securityData = (ISecurityDataAccess)DIContext.GetObject("SecurityDataAccess");
 
-            foreach (User user1 in users)
+            foreach (User user in users)
             {
                 try
                 {
                     entityMapping = new EntityMapping();
-                    entityMapping.EntityId = user1.EntityId;
-                    entityMapping.EntityType = GetUserEntityType(user1);
+                    entityMapping.EntityId = user.EntityId;
+                    entityMapping.EntityType = GetUserEntityType(user);
 
                     if (!importExportFacade.DoesEntityMappingExist(identity.CompanyId, entityMapping))
                     {
-                        if (!string.IsNullOrEmpty(user1.ExternalID) &&
-                            !user.IsUserExternalIDUnique(user1.ExternalID, identity.CompanyId))
+                        if (!string.IsNullOrEmpty(user.ExternalID) &&
+                            !userManagement.IsUserExternalIDUnique(user.ExternalID, identity.CompanyId))
                         {
                             Guid userGuid = Guid.Empty;
                             string username = string.Empty;
                             int id = 0;
 
-                            user.GetUserMappingByExternalID(user1.ExternalID,
+                            userManagement.GetUserMappingByExternalID(user.ExternalID,
                                 identity.CompanyId, out userGuid, out id, out username);
 
                             if (userGuid == Guid.Empty || string.IsNullOrEmpty(username))
@@ -356,7 +356,7 @@ namespace Encore.BL.Entity
                             }
 
                             importedUserEntity = new ImportedUserEntity();
-                            importedUserEntity.EntityId = user1.EntityId;
+                            importedUserEntity.EntityId = user.EntityId;
                             importedUserEntity.EAGuid = userGuid;
                             importedUserEntity.Username = username;
                             importedEntities.Add(importedUserEntity);
@@ -367,14 +367,14 @@ namespace Encore.BL.Entity
                         else
                         {
                             person = new Person();
-                            person.FirstName = user1.FirstName;
-                            person.MiddleName = user1.MiddleName;
-                            person.LastName = user1.LastName;
-                            person.Title = user1.Title;
+                            person.FirstName = user.FirstName;
+                            person.MiddleName = user.MiddleName;
+                            person.LastName = user.LastName;
+                            person.Title = user.Title;
                             AppConfigFacade appConfFacade = AppConfigFacade.Factory();
-                            person.PersonsOffice.OfficeGuid = user1.OfficeGuid;
+                            person.PersonsOffice.OfficeGuid = user.OfficeGuid;
                             appConfFacade.GetOfficeByGuid(identity.CompanyId, person.PersonsOffice);
-                            person.LastUpdateTime = user1.LastUpdate;
+                            person.LastUpdateTime = user.LastUpdate;
 
                             if (person.IsSavable)
                             {
@@ -389,7 +389,7 @@ namespace Encore.BL.Entity
                                     transaction.BeginTransaction();
                                     try
                                     {
-                                        userFacade.AddUser(person, out userPersonProfile, password, user1.UserRoles, user1.Active, user1.ExternalID);
+                                        userFacade.AddUser(person, out userPersonProfile, password, user.UserRoles, user.Active, user.ExternalID);
                                         securityData.ExpirePassword(userPersonProfile.Username);
                                         entityMapping.EAGuid = userPersonProfile.WhoAmI.GUID;
 
@@ -413,7 +413,7 @@ namespace Encore.BL.Entity
                                 }
 
                                 importedUserEntity = new ImportedUserEntity();
-                                importedUserEntity.EntityId = user1.EntityId;
+                                importedUserEntity.EntityId = user.EntityId;
                                 importedUserEntity.EAGuid = userPersonProfile.WhoAmI.GUID;
                                 importedUserEntity.Username = userPersonProfile.Username;
                                 importedEntities.Add(importedUserEntity);
@@ -432,7 +432,7 @@ namespace Encore.BL.Entity
                 catch (System.Exception ex)
                 {
                     Log.LogError("Error adding user - " + ErrorInformation.Get(
-                        identity, Encore.EDI.DataContainers.EntityType.User, user1.EntityId), ex, ex.GetType());
+                        identity, Encore.EDI.DataContainers.EntityType.User, user.EntityId), ex, ex.GetType());
                 }
             }
 
@@ -777,7 +777,7 @@ namespace Encore.BL.Entity
         {
             List<ImportedEquipment> importedEquipments = new List<ImportedEquipment>();
             IEquipment eaEquipment = (IEquipment)DIContext.GetObject("Equipment");
-            ImportedEquipment importEqiuipment = null;
+            ImportedEquipment importedEquipment = null;
             EncoreIdentity identity = null;
             Device.DeviceFacade deviceFacade = Device.DeviceFacade.Factory();
             EntityMapping entityMapping = null;
@@ -835,11 +835,11 @@ namespace Encore.BL.Entity
                                        equipment.ExternalID,
                                        out id);
 
-                            importEqiuipment = new ImportedEquipment();
-                            importEqiuipment.Description = equipment.Description;
-                            importEqiuipment.Type = equipment.EquipmentType;
-                            importEqiuipment.Id = id;
-                            importedEquipments.Add(importEqiuipment);
+                            importedEquipment = new ImportedEquipment();
+                            importedEquipment.Description = equipment.Description;
+                            importedEquipment.Type = equipment.EquipmentType;
+                            importedEquipment.Id = id;
+                            importedEquipments.Add(importedEquipment);
 
                             if (equipment.EquipmentGUID != Guid.Empty)
                             {
@@ -862,11 +862,11 @@ namespace Encore.BL.Entity
                             {
                                 eaEquipment.Data.ID = data.ID;                                                              
                             }
-                            importEqiuipment = new ImportedEquipment();
-                            importEqiuipment.Description = equipment.Description;
-                            importEqiuipment.Type = equipment.EquipmentType;
-                            importEqiuipment.Id = eaEquipment.Data.ID;
-                            importedEquipments.Add(importEqiuipment);
+                            importedEquipment = new ImportedEquipment();
+                            importedEquipment.Description = equipment.Description;
+                            importedEquipment.Type = equipment.EquipmentType;
+                            importedEquipment.Id = eaEquipment.Data.ID;
+                            importedEquipments.Add(importedEquipment);
 
                             if (equipment.EquipmentGUID != Guid.Empty)
                             {
@@ -899,7 +899,7 @@ namespace Encore.BL.Entity
         {
             List<ImportedEntity> importedEquipmentEntities = new List<ImportedEntity>();
             IEquipment eaEquipment = (IEquipment)DIContext.GetObject("Equipment");
-            ImportedEntity importEqiuipmentEntity = null;
+            ImportedEntity importedEquipmentEntity = null;
             EncoreIdentity identity = null;
             Device.DeviceFacade deviceFacade = Device.DeviceFacade.Factory();
             EntityMapping entityMapping = null;
@@ -956,13 +956,13 @@ namespace Encore.BL.Entity
                                        equipment.ExternalID,
                                        out id);
 
-                            importEqiuipmentEntity = new ImportedEntity();
-                            importEqiuipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
-                            importEqiuipmentEntity.EAGuid = equipmentGuid;
+                            importedEquipmentEntity = new ImportedEntity();
+                            importedEquipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
+                            importedEquipmentEntity.EAGuid = equipmentGuid;
 
                             if (equipment.EquipmentGUID != Guid.Empty)
                             {
-                                importedEquipmentEntities.Add(importEqiuipmentEntity);
+                                importedEquipmentEntities.Add(importedEquipmentEntity);
                                 entityMapping.EAGuid = equipmentGuid;
                                 importExportFacade.AddEntityMapping(identity.Name, identity.CompanyId, entityMapping);
                             }
@@ -977,22 +977,22 @@ namespace Encore.BL.Entity
                             if (data == null)
                             {
                                 deviceFacade.AddEquipment(eaEquipment.Data);
-                                importEqiuipmentEntity = new ImportedEntity();
-                                importEqiuipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
-                                importEqiuipmentEntity.EAGuid = eaEquipment.Data.EquipmentGuid;
+                                importedEquipmentEntity = new ImportedEntity();
+                                importedEquipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
+                                importedEquipmentEntity.EAGuid = eaEquipment.Data.EquipmentGuid;
                             }
                             else
                             {
-                                importEqiuipmentEntity = new ImportedEntity();
-                                importEqiuipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
-                                importEqiuipmentEntity.EAGuid = data.EquipmentGuid;
+                                importedEquipmentEntity = new ImportedEntity();
+                                importedEquipmentEntity.EntityId = equipment.EquipmentGUID.ToString();
+                                importedEquipmentEntity.EAGuid = data.EquipmentGuid;
                             }
 
-                            importedEquipmentEntities.Add(importEqiuipmentEntity);
+                            importedEquipmentEntities.Add(importedEquipmentEntity);
 
                             if (equipment.EquipmentGUID != Guid.Empty)
                             {
-                                entityMapping.EAGuid = importEqiuipmentEntity.EAGuid;
+                                entityMapping.EAGuid = importedEquipmentEntity.EAGuid;
                                 importExportFacade.AddEntityMapping(identity.Name, identity.CompanyId, entityMapping);
                             }
 
@@ -1023,7 +1023,7 @@ namespace Encore.BL.Entity
             EncoreIdentity encoreIden = Thread.CurrentPrincipal.Identity as EncoreIdentity;
             IList<ImportedDevice> eaDevices = deviceDxDAL.GetImportedDevices(encoreIden.Name, encoreIden.CompanyId);
             //create the importer used for the device definition files
-            DeviceDefinitionImporter Importer = new DeviceDefinitionImporter(encoreIden.Name, encoreIden.CompanyId);
+            DeviceDefinitionImporter importer = new DeviceDefinitionImporter(encoreIden.Name, encoreIden.CompanyId);
             foreach (var privateLabelDevice in privateLabelDevices)
             {
                 //check to make sure the device we're importing is required.
@@ -1042,7 +1042,7 @@ namespace Encore.BL.Entity
                         using (StreamReader devDexFile = new StreamReader(devDefFileMemoryStream))
                         {
                             //import the device
-                            Importer.ImportDevice(devDexFile);
+                            importer.ImportDevice(devDexFile);
 
                         }
                     }
@@ -1120,7 +1120,7 @@ namespace Encore.BL.Entity
                             {
                                 office.ToBeRegistered = false;
                             }
-                            office.TimeZone.Id = (int)off.TimeZone;
+                            office.TimeZone.Id = off.TimeZone;
                             office.LastUpdateTime = off.LastUpdate;
 
                             if (off.Fax.Length > 0)
@@ -1235,7 +1235,6 @@ namespace Encore.BL.Entity
             ImportedEntity importedEntity = null;
             EntityMapping entityMapping = null;
             EncoreIdentity identity = null;
-            OfficeFacade fac = OfficeFacade.Factory();
             OfficeManagement management = new OfficeManagement();
             BulkImportFacade importExportFacade = BulkImportFacade.Factory();
             AppConfigFacade appFacade = AppConfigFacade.Factory();
@@ -1278,7 +1277,7 @@ namespace Encore.BL.Entity
                             office.Address.PostalCode = sl.PostalCode;
                             office.Address.Country = sl.Country;
                             office.ToBeRegistered = false;
-                            office.TimeZone.Id = (int)sl.TimeZone;
+                            office.TimeZone.Id = sl.TimeZone;
                             office.LastUpdateTime = sl.LastUpdate;
                             office.ExternalId = sl.CompanySleepLabExternalID;
 
@@ -1535,7 +1534,7 @@ namespace Encore.BL.Entity
                     importedEntities.Add(importedEntity);
                 }
                 //this is so we can debug connect and not have to deal with a timeout.
-                System.Threading.Thread.Sleep(patientProcessPause);
+                Thread.Sleep(patientProcessPause);
             }
 
             Log.LogDebug("***Done CreatePatients.Execute", MethodBase.GetCurrentMethod().DeclaringType);
@@ -1566,15 +1565,15 @@ namespace Encore.BL.Entity
                                                             AutoBiLevelTrialCapable = autoTrial.AutoBiLevelTrialCapable,
                                                             CPAPCheckCapable = autoTrial.AutoCheckCapable,
                                                             AutoTrialCapable = autoTrial.AutoTrialCapable,
-                                                            AutoTrialRxDaysIssued = (int)autoTrial.AutoTrialRxDaysIssued,
-                                                            AutoTrialRxDaysUsed = (int)autoTrial.AutoTrialRxdaysUsed,
+                                                            AutoTrialRxDaysIssued = autoTrial.AutoTrialRxDaysIssued,
+                                                            AutoTrialRxDaysUsed = autoTrial.AutoTrialRxdaysUsed,
                                                             BiLevelTrialCapable = autoTrial.BiLevelTrialCapable,
                                                             ContinuousTherapyHoursAchieved = autoTrial.ContinuousTherapyHoursAchieved,
                                                             DeviceSerialNumber = autoTrial.SerialNumber,
                                                             IsInCPAPCheckMode = autoTrial.IsInAutoCheckMode,
                                                             IsInAutoTrialMode = autoTrial.IsInAutoTrialMode,
                                                             MinimumTherapyHoursAchieved = autoTrial.MinimumTherapyHoursAchieved,
-                                                            TotalAutoIQTrialDays = (int)autoTrial.TotalAutoTrialDays,
+                                                            TotalAutoIQTrialDays = autoTrial.TotalAutoTrialDays,
                                                             DeviceFirmwareVersion = autoTrial.DeviceFirmwareVersion,
                                                             UnitModelNumber = autoTrial.UnitModel,
                                                             GPAPCapable = false, //gpap is not allowable for an autoiqtrial, but is reqired by the data container
@@ -1582,7 +1581,6 @@ namespace Encore.BL.Entity
 
                         deviceStatusDataAccess = (ITherapyDeviceDataAccess)DIContext.GetObject("TherapyDeviceDataAccess");
                         //check to see if this device is already in the EDI NCC
-                        existingDeviceStatusDataContainer = null;
                         existingDeviceStatusDataContainer = deviceStatusDataAccess.GetDeviceStatusBySerialNumber(autoTrial.SerialNumber);
                         //add to EDI NCC if not found.  EDI NCC is read only to external systems
                         if (existingDeviceStatusDataContainer == null)
@@ -1625,15 +1623,15 @@ namespace Encore.BL.Entity
                                                             AutoBiLevelTrialCapable = deviceStatus.AutoBiLevelTrialCapable,
                                                             CPAPCheckCapable = deviceStatus.CPAPCheckCapable,
                                                             AutoTrialCapable = deviceStatus.AutoTrialCapable,
-                                                            AutoTrialRxDaysIssued = (int)deviceStatus.AutoTrialRxDaysIssued,
-                                                            AutoTrialRxDaysUsed = (int)deviceStatus.AutoTrialRxdaysUsed,
+                                                            AutoTrialRxDaysIssued = deviceStatus.AutoTrialRxDaysIssued,
+                                                            AutoTrialRxDaysUsed = deviceStatus.AutoTrialRxdaysUsed,
                                                             BiLevelTrialCapable = deviceStatus.BiLevelTrialCapable,
                                                             ContinuousTherapyHoursAchieved = deviceStatus.ContinuousTherapyHoursAchieved,
                                                             DeviceSerialNumber = deviceStatus.SerialNumber,
                                                             IsInCPAPCheckMode = deviceStatus.IsInCPAPCheckMode,
                                                             IsInAutoTrialMode = deviceStatus.IsInAutoTrialMode,
                                                             MinimumTherapyHoursAchieved = deviceStatus.MinimumTherapyHoursAchieved,
-                                                            TotalAutoIQTrialDays = (int)deviceStatus.TotalAutoTrialDays,
+                                                            TotalAutoIQTrialDays = deviceStatus.TotalAutoTrialDays,
                                                             DeviceFirmwareVersion = deviceStatus.DeviceFirmwareVersion,
                                                             UnitModelNumber = deviceStatus.UnitModel,
                                                             GPAPCapable = deviceStatus.GPAPCapable,
@@ -1644,7 +1642,6 @@ namespace Encore.BL.Entity
 
                         deviceStatusDataAccess = (ITherapyDeviceDataAccess)DIContext.GetObject("TherapyDeviceDataAccess");
                         //check to see if this device is already in the EDI NCC
-                        existingDeviceStatusDataContainer = null;
                         existingDeviceStatusDataContainer = deviceStatusDataAccess.GetDeviceStatusBySerialNumber(deviceStatus.SerialNumber);
                         //add to EDI NCC if not found.  EDI NCC is read only to external systems
                         if (existingDeviceStatusDataContainer == null)
@@ -1970,30 +1967,30 @@ namespace Encore.BL.Entity
             }
             else
             {
-                List<System.Globalization.CultureInfo> specializations = new List<System.Globalization.CultureInfo>();
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("en"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("fr"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("de"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("it"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("ja"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("pt"));
-                specializations.Add(System.Globalization.CultureInfo.CreateSpecificCulture("es"));
+                List<System.Globalization.CultureInfo> cultures = new List<System.Globalization.CultureInfo>();
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("en"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("zh-CN"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("fr"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("de"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("it"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("ja"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("pt"));
+                cultures.Add(System.Globalization.CultureInfo.CreateSpecificCulture("es"));
 
-                Array specilizationArray = Enum.GetValues(typeof(DataContainers.PhysicianSpecialty));
-                ArrayList specilizationList = new ArrayList();
-                specilizationList.AddRange(specilizationArray);
+                Array specialtyArray = Enum.GetValues(typeof(DataContainers.PhysicianSpecialty));
+                ArrayList specialtyList = new ArrayList();
+                specialtyList.AddRange(specialtyArray);
                 System.ComponentModel.TypeConverter tc = System.ComponentModel.TypeDescriptor.GetConverter(typeof(DataContainers.PhysicianSpecialty));
-                foreach (System.Globalization.CultureInfo ci in specializations)
+                foreach (System.Globalization.CultureInfo ci in cultures)
                 {
-                    for (int i = 0; i < specilizationList.Count; i++)
+                    for (int i = 0; i < specialtyList.Count; i++)
                     {
                         string specializationDescription = tc.ConvertToString(null, ci,
-                            Enum.Parse(typeof(DataContainers.PhysicianSpecialty), specilizationList[i].ToString()));
+                            Enum.Parse(typeof(DataContainers.PhysicianSpecialty), specialtyList[i].ToString()));
 
                         if (specialtyDescription.ToLower() == specializationDescription.ToLower())
                         {
-                            returnValue = (DataContainers.PhysicianSpecialty)specilizationList[i];
+                            returnValue = (DataContainers.PhysicianSpecialty)specialtyList[i];
                             break;
                         }
                     }
