@@ -443,13 +443,13 @@ namespace Encore.BL.Entity
                 devicePrescription.CreatePrescription();
                 AssignModeAndModeAttributeSettings(devicePrescription, mode, modeAttribute);
 
-                foreach (DeviceSettingsDataDT settings in deviceSettings)
+                foreach (DeviceSettingsDataDT setting in deviceSettings)
                 {
                     // Check if the device type is supported by the local version of the Encore (if supported, 
                     // GetDeviceSettingsDefinition function will return a supported definition)
                     Type settingType;
                     settingID = GetDeviceSettingsDefinition(
-                        settings.DeviceSettingDefinition, out settingType);
+                        setting.DeviceSettingDefinition, out settingType);
 
                     if (String.IsNullOrEmpty(settingID))
                     {
@@ -463,23 +463,23 @@ namespace Encore.BL.Entity
                             switch (settingID)
                             {
                                 case "BreathRate":
-                                    if (Utility.IsNumeric(settings.Value))
+                                    if (Utility.IsNumeric(setting.Value))
                                     {
-                                        deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, settings.Value), settingType);
+                                        deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, setting.Value), settingType);
                                         deviceRxSetting = new DeviceRxSetting(settingID, settingType, deviceSettingValue);
                                         // For BiPap SV: When the Min. Respiratory Rate setting is not zero (Off),
                                         // the backup breath will be always On (ST).
                                         backUpSetting = new DeviceRxSetting("BackupBreathSetting", typeof(int), 2);
                                         DevicePrescriptionUtilities.AddDeviceSetting(devicePrescription.DeviceRxSettings[0], backUpSetting);
                                     }
-                                    else if (settings.Value.ToLower() == "auto") //Possible values for Breath Rate are 0-50,AUTO,OFF, So auto should be mapped to minValue i.e is 4
+                                    else if (setting.Value.ToLower() == "auto") //Possible values for Breath Rate are 0-50,AUTO,OFF, So auto should be mapped to minValue i.e is 4
                                     {
                                         deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, 4), settingType);
                                         deviceRxSetting = new DeviceRxSetting(settingID, settingType, deviceSettingValue);
                                         backUpSetting = new DeviceRxSetting("BackupBreathSetting", typeof(int), 1);
                                         DevicePrescriptionUtilities.AddDeviceSetting(devicePrescription.DeviceRxSettings[0], backUpSetting);
                                     }
-                                    else if (settings.Value.ToLower() == "off")
+                                    else if (setting.Value.ToLower() == "off")
                                     {
                                         deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, 4), settingType);
                                         deviceRxSetting = new DeviceRxSetting(settingID, settingType, deviceSettingValue);
@@ -488,9 +488,9 @@ namespace Encore.BL.Entity
                                     }
                                     break;
                                 case "TimedInspiration":
-                                    if (Utility.IsNumeric(settings.Value))
+                                    if (Utility.IsNumeric(setting.Value))
                                     {
-                                        deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, settings.Value), settingType);
+                                        deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, setting.Value), settingType);
                                     }
                                     else
                                     {
@@ -500,13 +500,13 @@ namespace Encore.BL.Entity
                                     deviceRxSetting = new DeviceRxSetting(settingID, settingType, ConvertValueType(deviceSettingValue, settingType));
                                     break;
                                 default:
-                                    deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, settings.Value), settingType);
+                                    deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, setting.Value), settingType);
                                     deviceRxSetting = new DeviceRxSetting(settingID, settingType, ConvertValueType(deviceSettingValue, settingType));
                                     break;
                             }
                             break;
                         default:
-                            deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, settings.Value), settingType);
+                            deviceSettingValue = ConvertValueType(DeviceSettingUtilities.GetDeviceSettingValue(settingID, setting.Value), settingType);
                             deviceRxSetting = new DeviceRxSetting(settingID, settingType, ConvertValueType(deviceSettingValue, settingType));
                             break;
 
@@ -541,15 +541,15 @@ namespace Encore.BL.Entity
                     //need to map RampTime=5 if ramp Shape is 0 i.e is linear
                     if (settingID == "RampShape" && Convert.ToInt32(deviceRxSetting.CurrentValue) == 0)
                     {
-                        deviceRxSetting = new DeviceRxSetting("RampTime", typeof(int), (int)5);
+                        deviceRxSetting = new DeviceRxSetting("RampTime", typeof(int), 5);
                         DevicePrescriptionUtilities.AddDeviceSetting(devicePrescription.DeviceRxSettings[0], deviceRxSetting);
                     }
                     else if (settingID == "AutoOff")  //auto on is a child of auto off in M2 import.
                     {
-                        DeviceRxSetting tempDeviceRxSetting = null;
-                        if (!devicePrescription.DeviceRxSettings[0].TryGetValue("AutoOn", out tempDeviceRxSetting))
+                        DeviceRxSetting autoOnSetting = null;
+                        if (!devicePrescription.DeviceRxSettings[0].TryGetValue("AutoOn", out autoOnSetting))
                         {
-                            deviceRxSetting = new DeviceRxSetting("AutoOn", typeof(int), (int)0);
+                            deviceRxSetting = new DeviceRxSetting("AutoOn", typeof(int), 0);
                             DevicePrescriptionUtilities.AddDeviceSetting(devicePrescription.DeviceRxSettings[0], deviceRxSetting);
                         }
                     }
@@ -560,35 +560,35 @@ namespace Encore.BL.Entity
 
         private static object ConvertValueType(object value, Type type)
         {
-            object tmpObject = null;
+            object convertedValue = null;
             if (type == typeof(System.Boolean))
             {
-                tmpObject = Convert.ToBoolean(value);
+                convertedValue = Convert.ToBoolean(value);
             }
             else if (type == typeof(System.Int32))
             {
                 if (value.ToString().ToLower() == "on")
                 {
-                    tmpObject = 1;  // On
+                    convertedValue = 1;  // On
                 }
                 else if (value.ToString().ToLower() == "off")
                 {
-                    tmpObject = 0;  // Off
+                    convertedValue = 0;  // Off
                 }
                 else if (value.ToString().ToLower() == "auto")
                 {
-                    tmpObject = 1;  // On
+                    convertedValue = 1;  // On
                 }
                 else
                 {
-                    tmpObject = Convert.ToInt32(value);
+                    convertedValue = Convert.ToInt32(value);
                 }
             }
             else if (type == typeof(System.Decimal))
             {
                 if (value.ToString().ToUpper() == "N/A")
                 {
-                    tmpObject = Convert.ToDecimal(1.0f);
+                    convertedValue = Convert.ToDecimal(1.0f);
                 }
                 else
                 {
@@ -597,14 +597,14 @@ namespace Encore.BL.Entity
                     string tmpValue = value.ToString().Replace(".", numberFormatInfo.NumberDecimalSeparator);
                     tmpValue = tmpValue.Replace(",", numberFormatInfo.NumberDecimalSeparator);
                     value = tmpValue;
-                    tmpObject = Convert.ToDecimal(value);
+                    convertedValue = Convert.ToDecimal(value);
                 }
             }
             else if (type == typeof(System.String))
             {
-                tmpObject = Convert.ToString(value);
+                convertedValue = Convert.ToString(value);
             }
-            return tmpObject;
+            return convertedValue;
         }
         /// <summary>
         /// Assign the Mode and ModeAttribute settings.
@@ -628,10 +628,10 @@ namespace Encore.BL.Entity
         /// <param name="newModeAttribute"></param>
         private static void UpdateModeAttribute(DeviceRxData devicePrescription, string newModeAttribute)
         {
-            DeviceRxSetting tmpDeviceRxSetting = null;
-            if (devicePrescription.DeviceRxSettings[0].TryGetValue("ModeAttribute", out tmpDeviceRxSetting))
+            DeviceRxSetting modeAttributeSetting = null;
+            if (devicePrescription.DeviceRxSettings[0].TryGetValue("ModeAttribute", out modeAttributeSetting))
             {
-                tmpDeviceRxSetting.CurrentValue = newModeAttribute;
+                modeAttributeSetting.CurrentValue = newModeAttribute;
             }
         }
 

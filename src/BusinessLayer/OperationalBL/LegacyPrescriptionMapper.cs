@@ -621,16 +621,16 @@ namespace Encore.BL.Entity
                 case "REMstarSomniaMSeries":
                     //find the specific ComfortLock
                     DeviceRxSetting ComfortLock = null;
-                    bool ComfotLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexLock", out ComfortLock);
-                    if (!ComfotLockFound)
+                    bool ComfortLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexLock", out ComfortLock);
+                    if (!ComfortLockFound)
                     {
-                        ComfotLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("BiFlexLock", out ComfortLock);
-                        if (!ComfotLockFound)
+                        ComfortLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("BiFlexLock", out ComfortLock);
+                        if (!ComfortLockFound)
                         {
-                            ComfotLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("AFlexLock", out ComfortLock);
+                            ComfortLockFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("AFlexLock", out ComfortLock);
                         }
                     }
-                    if (ComfotLockFound)
+                    if (ComfortLockFound)
                     {
                         //3 maps to 1
                         if (Convert.ToInt32(ComfortLock.CurrentValue) == 3)
@@ -670,25 +670,25 @@ namespace Encore.BL.Entity
         {
             //find the specific ComfortSetting
             DeviceRxSetting ComfortSetting = null;
-            bool ComfotSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexSetting", out ComfortSetting);
-            if (!ComfotSettingFound)
+            bool ComfortSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexSetting", out ComfortSetting);
+            if (!ComfortSettingFound)
             {
-                ComfotSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("BiFlexSetting", out ComfortSetting);
-                if (!ComfotSettingFound)
+                ComfortSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("BiFlexSetting", out ComfortSetting);
+                if (!ComfortSettingFound)
                 {
-                    ComfotSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("AFlexSetting", out ComfortSetting);
-                    if (!ComfotSettingFound)
+                    ComfortSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("AFlexSetting", out ComfortSetting);
+                    if (!ComfortSettingFound)
                     {
-                        ComfotSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexPlusSetting", out ComfortSetting);
-                        if (!ComfotSettingFound)
+                        ComfortSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("CFlexPlusSetting", out ComfortSetting);
+                        if (!ComfortSettingFound)
                         {
-                            ComfotSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("RiseTimeSetting", out ComfortSetting);
+                            ComfortSettingFound = devicePrescriptionX.DeviceRxSettings[0].TryGetValue("RiseTimeSetting", out ComfortSetting);
                         }
                     }
                 }
             }
 
-            if ((ComfotSettingFound) && (Convert.ToInt32(ComfortSetting.CurrentValue) == 0))
+            if ((ComfortSettingFound) && (Convert.ToInt32(ComfortSetting.CurrentValue) == 0))
             {
                 ComfortSetting.CurrentValue = -1;
             }
