@@ -30,7 +30,7 @@ namespace Encore.BL.Entity
 
         #endregion
 
-        #region Class Constructorsgg
+        #region Class Constructors
 
         public MapNote()
         {
@@ -93,9 +93,7 @@ namespace Encore.BL.Entity
                 {
                     Guid entityGuid = bulkImportFacade.GetImportEntityEncoreAnywhereGUID(companyId, Encore.EDI.DataContainers.EntityType.Note, NoteContainer.EntityID);
 
-                    int createdBy = 0;
-                    
-                    createdBy = GetCreatedByID(NoteContainer.FromUserGuid);
+                    int createdBy = GetCreatedByID(NoteContainer.FromUserGuid);
                     
                     switch (NoteContainer.NoteType)
                     {
@@ -163,8 +161,7 @@ namespace Encore.BL.Entity
 
         private int GetCreatedByID(Guid fromUserGuid)
         {
-            int userId = 0;
-            userId = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, Encore.EDI.DataContainers.EntityType.Clinician, fromUserGuid.ToString());
+            int userId = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, Encore.EDI.DataContainers.EntityType.Clinician, fromUserGuid.ToString());
 
             if (userId <= 0)
             {

@@ -8,10 +8,6 @@ namespace Encore.BL.Entity
 
     using Encore.EDI.DataContainers;
     using Encore.CoreExceptions;
-    using EncoreGenderValue = Encore.DataContainers;
-    using EncoreMaritalStatusValue = Encore.DataContainers;
-    using PatientGenderValue = Encore.EDI.DataContainers;
-    using PatientMaritalStatusValue = Encore.EDI.DataContainers;
     using Encore.Logger;
     using Encore.DataContainers.ConfigurationData;
     using Encore.BulkImport;

@@ -102,17 +102,17 @@ namespace Encore.BL.Entity
                     /**Check for ExternalID, Call GetListTypeGUIDByExternalID, bulkimportmap, GetContactReasonByDescription*/
                     if (patientContact.Reason.ID == 0 && !String.IsNullOrEmpty(_patientContactContainer.ContactReasonExternalID))
                     {
-                        int existingExternalId = 0;
-                        Guid outByExternalId = _appConfigFacade.GetListTypeGUIDByExternalID((int)DC.ConfigurationData.ListTypes.ContactReason, _patientContactContainer.ContactReasonExternalID, companyId, ref existingExternalId);
-                        if (existingExternalId > 0 && _patientContactContainer.ContactReasonGUID != Guid.Empty)
+                        int contactReasonIdByExternalId = 0;
+                        Guid contactReasonGuidByExternalId = _appConfigFacade.GetListTypeGUIDByExternalID((int)DC.ConfigurationData.ListTypes.ContactReason, _patientContactContainer.ContactReasonExternalID, companyId, ref contactReasonIdByExternalId);
+                        if (contactReasonIdByExternalId > 0 && _patientContactContainer.ContactReasonGUID != Guid.Empty)
                         {
                             entityMapping = new EDIDC.EntityMapping();
                             entityMapping.EntityId = _patientContactContainer.ContactReasonGUID.ToString();
                             entityMapping.EntityType = Encore.EDI.DataContainers.EntityType.ContactReasonCode;
-                            entityMapping.EAGuid = outByExternalId;
+                            entityMapping.EAGuid = contactReasonGuidByExternalId;
                             _bulkImportFacade.AddEntityMapping(userName, companyId, entityMapping);
                         }
-                        patientContact.Reason.ID = existingExternalId;
+                        patientContact.Reason.ID = contactReasonIdByExternalId;
                     }
 
                     if (patientContact.Reason.ID == 0 && String.IsNullOrEmpty(_patientContactContainer.ContactReasonExternalID))
@@ -161,9 +161,9 @@ namespace Encore.BL.Entity
                     /**Check for ExternalID, Call GetListTypeGUIDByExternalID, bulkimportmap, GetContactTypeByDescription*/
                     if (patientContact.Type.ID == 0 && !String.IsNullOrEmpty(_patientContactContainer.ContactTypeExternalID))
                     {
-                        int existingExternalId = 0;
-                        Guid contactTypeGuidByExternalId = _appConfigFacade.GetListTypeGUIDByExternalID((int)DC.ConfigurationData.ListTypes.ContactType, _patientContactContainer.ContactTypeExternalID, companyId, ref existingExternalId);
-                        if (existingExternalId > 0 && _patientContactContainer.ContactTypeGUID != Guid.Empty)
+                        int contactTypeIdByExternalId = 0;
+                        Guid contactTypeGuidByExternalId = _appConfigFacade.GetListTypeGUIDByExternalID((int)DC.ConfigurationData.ListTypes.ContactType, _patientContactContainer.ContactTypeExternalID, companyId, ref contactTypeIdByExternalId);
+                        if (contactTypeIdByExternalId > 0 && _patientContactContainer.ContactTypeGUID != Guid.Empty)
                         {
                             entityMapping = new EDIDC.EntityMapping();
                             entityMapping.EntityId = _patientContactContainer.ContactTypeGUID.ToString();
@@ -171,7 +171,7 @@ namespace Encore.BL.Entity
                             entityMapping.EAGuid = contactTypeGuidByExternalId;
                             _bulkImportFacade.AddEntityMapping(userName, companyId, entityMapping);
                         }
-                        patientContact.Type.ID = existingExternalId;
+                        patientContact.Type.ID = contactTypeIdByExternalId;
                     }
 
                     if (patientContact.Type.ID == 0 && String.IsNullOrEmpty(_patientContactContainer.ContactTypeExternalID))

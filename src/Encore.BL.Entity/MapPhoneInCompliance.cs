@@ -60,24 +60,24 @@ namespace Encore.BL.Entity
             {
                 if (_phoneInComplianceContainer != null)
                 {
-                    DC.PhoneInComplianceInteractionData _iPhoneInCompliance = (Encore.DataContainers.PhoneInComplianceInteractionData)_interactionBase;
+                    DC.PhoneInComplianceInteractionData phoneInCompliance = (Encore.DataContainers.PhoneInComplianceInteractionData)_interactionBase;
 
-                    _iPhoneInCompliance.TherapyStartDate = _phoneInComplianceContainer.TherapyStartDate;
-                    _iPhoneInCompliance.TotalBlowerHours = _phoneInComplianceContainer.TotalBlowerHours;
-                    _iPhoneInCompliance.TotalSessions4Hours = _phoneInComplianceContainer.TotalSessions4Hours;
-                    _iPhoneInCompliance.TotalTherapyHours = _phoneInComplianceContainer.TotalTherapyHours;
-                    _iPhoneInCompliance.Checksum = _phoneInComplianceContainer.Checksum;
-                    _iPhoneInCompliance.HumidifierSetting = _phoneInComplianceContainer.HumidifierSettings;
+                    phoneInCompliance.TherapyStartDate = _phoneInComplianceContainer.TherapyStartDate;
+                    phoneInCompliance.TotalBlowerHours = _phoneInComplianceContainer.TotalBlowerHours;
+                    phoneInCompliance.TotalSessions4Hours = _phoneInComplianceContainer.TotalSessions4Hours;
+                    phoneInCompliance.TotalTherapyHours = _phoneInComplianceContainer.TotalTherapyHours;
+                    phoneInCompliance.Checksum = _phoneInComplianceContainer.Checksum;
+                    phoneInCompliance.HumidifierSetting = _phoneInComplianceContainer.HumidifierSettings;
                     /*DQ Report Changes*/
-                    _iPhoneInCompliance.TherapyHours7DayAverage = _phoneInComplianceContainer.TherapyHours7DayAverage;
-                    _iPhoneInCompliance.TherapyHours30DayAverage = _phoneInComplianceContainer.TherapyHours30DayAverage;
-                    _iPhoneInCompliance.SessionsMoreThan4HoursIn7Days = _phoneInComplianceContainer.SessionsMoreThan4HoursIn7Days;
-                    _iPhoneInCompliance.SessionsMoreThan4HoursIn30Days = _phoneInComplianceContainer.SessionsMoreThan4HoursIn30Days;
+                    phoneInCompliance.TherapyHours7DayAverage = _phoneInComplianceContainer.TherapyHours7DayAverage;
+                    phoneInCompliance.TherapyHours30DayAverage = _phoneInComplianceContainer.TherapyHours30DayAverage;
+                    phoneInCompliance.SessionsMoreThan4HoursIn7Days = _phoneInComplianceContainer.SessionsMoreThan4HoursIn7Days;
+                    phoneInCompliance.SessionsMoreThan4HoursIn30Days = _phoneInComplianceContainer.SessionsMoreThan4HoursIn30Days;
                     /*DQ Report Changes - END*/
 
-                    Validate(ref _iPhoneInCompliance);
+                    Validate(ref phoneInCompliance);
 
-                    _interactionBase = _iPhoneInCompliance;
+                    _interactionBase = phoneInCompliance;
                 }
             }
             catch
@@ -87,7 +87,7 @@ namespace Encore.BL.Entity
         private void Validate(ref DC.PhoneInComplianceInteractionData phonedInCompliance)
         {
             
-            EncoreIdentity IDS = (EncoreIdentity)Thread.CurrentPrincipal.Identity;            
+            EncoreIdentity identity = (EncoreIdentity)Thread.CurrentPrincipal.Identity;            
             bool phoneInComplianceErrorFound = false;
             IPhoneInComplianceValidator validator = (IPhoneInComplianceValidator)DIContext.GetObject("PhoneInComplianceValidator");
             var results = validator.Validate(phonedInCompliance);
@@ -104,7 +104,7 @@ namespace Encore.BL.Entity
                 if (phoneInComplianceErrorFound)
                 {
                
-                    Log.LogDebug("Error Mapping Phone in Compliance Interaction - " + ErrorInformation.Get(IDS, EntityType.PhoneInCompliance, _phoneInComplianceContainer.EntityId), System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+                    Log.LogDebug("Error Mapping Phone in Compliance Interaction - " + ErrorInformation.Get(identity, EntityType.PhoneInCompliance, _phoneInComplianceContainer.EntityId), System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
                     throw new EncoreException("Phone in Compliance Interaction is invalid. Entity ID : "+_phoneInComplianceContainer.EntityId);
                 }
             }            

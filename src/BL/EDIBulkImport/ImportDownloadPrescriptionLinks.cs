@@ -22,7 +22,7 @@ namespace Encore.BL.Entity
 	{
 		#region Member Variables
 
-        private IList<DownloadPrescriptionLinkDT> _dowloadRxLinks;
+        private IList<DownloadPrescriptionLinkDT> _downloadRxLinks;
         private string _userName;
         private BulkImportFacade _bulkImportFacade;
 
@@ -38,13 +38,13 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Constructor of the ImportDownloadPrescriptionLinks
         /// </summary>
-        /// <param name="dowloadRxLinks">The download-prescription links to add</param>
+        /// <param name="downloadRxLinks">The download-prescription links to add</param>
         /// <param name="patientId">The patient id</param>
         /// <param name="userName">The performing user</param>
         /// <param name="companyID">The company id</param>
-		public ImportDownloadPrescriptionLinks(IList<DownloadPrescriptionLinkDT> dowloadRxLinks, int patientId, string userName, int companyID)
+		public ImportDownloadPrescriptionLinks(IList<DownloadPrescriptionLinkDT> downloadRxLinks, int patientId, string userName, int companyID)
 		{
-			_dowloadRxLinks = dowloadRxLinks;
+			_downloadRxLinks = downloadRxLinks;
             _patientID = patientId;
             _userName = userName;
             _companyID = companyID;
@@ -61,7 +61,7 @@ namespace Encore.BL.Entity
         {
             get
             {
-                return _dowloadRxLinks;
+                return _downloadRxLinks;
             }
         }
 
@@ -122,10 +122,10 @@ namespace Encore.BL.Entity
 
             EncoreIdentity serverIdentity = (EncoreIdentity)Thread.CurrentPrincipal.Identity;
 
-            if (_dowloadRxLinks == null)
+            if (_downloadRxLinks == null)
                 return;
 
-            foreach (DownloadPrescriptionLinkDT dwLink in _dowloadRxLinks)
+            foreach (DownloadPrescriptionLinkDT dwLink in _downloadRxLinks)
             {
                 try
                 {

@@ -46,7 +46,7 @@ namespace Encore.BL.Entity
         /// <returns>It returns bool because it will facilitate the test work.</returns>
         public static bool ConvertDataDrivenPrescriptionData(int patientID)
         {
-            IPatientRecalculationDataAccess patientRecalcMethod = (IPatientRecalculationDataAccess)DIContext.GetObject("PatientRecalculationDataAccess");
+            IPatientRecalculationDataAccess patientRecalcDataAccess = (IPatientRecalculationDataAccess)DIContext.GetObject("PatientRecalculationDataAccess");
             bool returnValue = true;
             
             EDIBulkExporter bulkExporter = new EDIBulkExporter();
@@ -128,14 +128,14 @@ namespace Encore.BL.Entity
                                         interactionData = devicePrescriptionMapper.InteractionBase;
 
                                         interactionData.CreatedByPersonGuid = prescriptionContainer.CreatedBy;
-                                        DeviceRxData interactionData2 = (DeviceRxData)interactionData;
-                                        interactionData2.PrescribedByPersonGuid = prescribedBy;
+                                        DeviceRxData deviceRxData = (DeviceRxData)interactionData;
+                                        deviceRxData.PrescribedByPersonGuid = prescribedBy;
 
                                         BulkImportFacade bulkImportManager = BulkImportFacade.Factory();
-                                        interactionData2.PatientID = patientID;
-                                        bulkImportManager.InsertDevicePrecription(interactionData2, prescriptionContainer_DataDriven.PrescriptionHistories, userName);
+                                        deviceRxData.PatientID = patientID;
+                                        bulkImportManager.InsertDevicePrecription(deviceRxData, prescriptionContainer_DataDriven.PrescriptionHistories, userName);
 
-                                        patientRecalcMethod.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
+                                        patientRecalcDataAccess.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
                                     }
                                     catch (System.Exception exception)
                                     {
@@ -158,8 +158,7 @@ namespace Encore.BL.Entity
                             try
                             {
                                 MapInteractionBase interactionBaseMapper = new MapInteractionBase();
-                                InteractionBaseDT container = prescriptionContainer;
-                                interactionBaseMapper.InteractionContainer = container;
+                                interactionBaseMapper.InteractionContainer = prescriptionContainer;
                                 interactionBaseMapper.CompanyID = companyId;
                                 interactionBaseMapper.UserName = userName;
                                 interactionBaseMapper.TimeZoneOffset = 0;
@@ -168,7 +167,7 @@ namespace Encore.BL.Entity
 
                                 InteractionData interactionData = interactionBaseMapper.InteractionBase;
 
-                                AccessoryPrescriptionDT prescriptionContainer_DataDriven = (AccessoryPrescriptionDT)prescriptionContainer;
+                                AccessoryPrescriptionDT prescriptionContainer_DataDriven = prescriptionContainer;
                                 Guid prescribedBy = prescriptionContainer_DataDriven.PrescribedBy;
                                 prescriptionContainer_DataDriven.PrescribedBy = Guid.Empty;
 
@@ -184,36 +183,31 @@ namespace Encore.BL.Entity
 
                                 interactionData.PatientID = patientID;
 
-                                BulkImportFacade bulkImportManager = BulkImportFacade.Factory();
-
                                 switch(interactionData.InteractionType)
                                 {                                    
                                     case InteractionTypes.MaskPrescription:
                                         IMaskPrescription insertMask = (IMaskPrescription)DIContext.GetObject("MaskPrescription");
-                                        string performingUser = userName;
                                         insertMask.Data = (MaskPrescriptionData)interactionData;
                                         insertMask.Data.PrescribedByPersonGuid = prescribedBy;
-                                        insertMask.Save(performingUser);
-                                        patientRecalcMethod.MoveInteractionReminder(new Guid(prescriptionContainer.EntityId), insertMask.Data.InteractionID, companyId);
+                                        insertMask.Save(userName);
+                                        patientRecalcDataAccess.MoveInteractionReminder(new Guid(prescriptionContainer.EntityId), insertMask.Data.InteractionID, companyId);
                                         break;
                                     case InteractionTypes.HumidifierPrescription:
                                         IHumidifierPrescription insertHumidifier = (IHumidifierPrescription)DIContext.GetObject("HumidifierPrescription");
-                                        performingUser = userName;
                                         insertHumidifier.Data = (HumidifierPrescriptionData)interactionData;
                                         insertHumidifier.Data.PrescribedByPersonGuid = prescribedBy;
-                                        insertHumidifier.Save(performingUser);
+                                        insertHumidifier.Save(userName);
                                         break;
                                     case InteractionTypes.AccessoryPrescription:
                                         IAccessoryPrescription insertAccessory = (IAccessoryPrescription)DIContext.GetObject("AccessoryPrescription");
-                                        performingUser = userName;
                                         insertAccessory.Data = (AccessoryPrescriptionData)interactionData;
                                         insertAccessory.Data.PrescribedByPersonGuid = prescribedBy;
-                                        insertAccessory.Save(performingUser);
-                                        patientRecalcMethod.MoveInteractionReminder(new Guid(prescriptionContainer.EntityId), insertAccessory.Data.InteractionID, companyId);
+                                        insertAccessory.Save(userName);
+                                        patientRecalcDataAccess.MoveInteractionReminder(new Guid(prescriptionContainer.EntityId), insertAccessory.Data.InteractionID, companyId);
                                         break;
                                 }
 
-                                patientRecalcMethod.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
+                                patientRecalcDataAccess.DeleteInteraction(new Guid(prescriptionContainer.EntityId), Thread.CurrentPrincipal.Identity.Name, companyId);
                             }
                             catch (System.Exception exception)
                             {
@@ -224,8 +218,8 @@ namespace Encore.BL.Entity
                 }
 
                 //Update Patient Summarized Data
-                BulkImportFacade patientFacadeInDal = BulkImportFacade.Factory();
-                patientFacadeInDal.UpdateAllPatientSummarizedData(patientID, userName);
+                BulkImportFacade bulkImportFacade = BulkImportFacade.Factory();
+                bulkImportFacade.UpdateAllPatientSummarizedData(patientID, userName);
             }
             catch (System.Exception exception)
             {

@@ -125,8 +125,7 @@ namespace Encore.BL.Entity
                         break;
 
                     default:
-                        EncoreException encoreException = new EncoreException("Invalid EDI Source Type Encountered");
-                        throw encoreException;
+                        throw new EncoreException("Invalid EDI Source Type Encountered");
                 }
             }
             catch
@@ -137,8 +136,7 @@ namespace Encore.BL.Entity
 
         private void Add18PatientDemographics()
         {
-            IDALTransaction dalTransaction;
-            dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
+            IDALTransaction dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
  
             if (this.Patient != null)
             {
@@ -161,8 +159,7 @@ namespace Encore.BL.Entity
 
         private void Add2XPatientDemographics()
         {
-            IDALTransaction dalTransaction;
-            dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
+            IDALTransaction dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
  
             if (this.Patient != null)
             {
@@ -202,9 +199,7 @@ namespace Encore.BL.Entity
             try
             {
                 int primaryClinicianId = appConfigFacade.GetClinicianByGuid(companyId, this.Patient.PrimaryClinician);
-                EncorePersonRole pEncorePersonRole = _patient;
-                Guid patientGuid = pEncorePersonRole.AssociatedPerson.GUID;
-                if (((Encore.DataContainers.People.EncorePersonRole)_patient).AssociatedPerson.GUID == Guid.Empty)
+                if (_patient.AssociatedPerson.GUID == Guid.Empty)
                 {
                     patientFacade.AddPatient(_patient, userName, companyId);
                     if (_patientPhoto != null)
@@ -216,20 +211,20 @@ namespace Encore.BL.Entity
 
                     INotifications notification = (INotifications)DIContext.GetObject("Notifications");
 
-                    notification.SetCMSAchievedNotificationRequiredFlag( ((Encore.DataContainers.People.EncorePersonRole)_patient).AssociatedPerson.Id);
+                    notification.SetCMSAchievedNotificationRequiredFlag( _patient.AssociatedPerson.Id);
 
                     #endregion
 
                     importEntityMap = new EDIDCMappers.EntityMapping();
                     importEntityMap.EntityId = _patient.EntityId;
-                    importEntityMap.EAGuid = ((Encore.DataContainers.People.EncorePersonRole)_patient).AssociatedPerson.GUID;
+                    importEntityMap.EAGuid = _patient.AssociatedPerson.GUID;
                     importEntityMap.EntityType = EDIDC.EntityType.Patient;
 
                     bulkImportFacade.AddEntityMapping(userName, companyId, importEntityMap);
                 }
                 else
                 {
-                    _patient.PatientID = patientFacade.GetPatientIDByGuid(((Encore.DataContainers.People.EncorePersonRole)_patient).AssociatedPerson.GUID);
+                    _patient.PatientID = patientFacade.GetPatientIDByGuid(_patient.AssociatedPerson.GUID);
                     if (_patientPhoto != null)
                     {
                         patientFacade.SetPatientPhoto(_patient.PatientID, _patientPhoto, userName, companyId);
@@ -252,7 +247,6 @@ namespace Encore.BL.Entity
                 {
                     for (int i = 0; i < _reminders.Count; i++)
                     {
-                        reminder = new Reminder();
                         reminder = _reminders[i];
                         reminder.Patient.PatientID = _patient.PatientID;
                         if (!this.appConfigFacade.CompanyReminderExists(companyId, reminder.ReminderGUID))

@@ -144,8 +144,7 @@ namespace Encore.BL.Entity
                         }
                         break;
                     default:
-                        EncoreException encoreException = new EncoreException("Invalid EDI Source Encountered " + EDISource.ToString());
-                        throw encoreException;
+                        throw new EncoreException("Invalid EDI Source Encountered " + EDISource.ToString());
                 }
             }
         }
@@ -155,8 +154,7 @@ namespace Encore.BL.Entity
             bool success = true;
             InteractionData interaction = null;
             EDIDCMappers.EntityMapping importEntityMap = null;
-            IDALTransaction dalTransaction;
-            dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
+            IDALTransaction dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
             if (interactions != null && interactions.Count > 0)
             {
                 for (int i = 0; i < interactions.Count; i++)
@@ -170,10 +168,10 @@ namespace Encore.BL.Entity
                         if (!appConfigFacade.CompanyInteractionExists(companyId, interaction.InteractionGUID))
                         {
                             Add18Interaction(interaction);
-                            bool val;
-                            if(devicePrescriptionsSentViaSmartCard.TryGetValue(interaction.EntityId,out val))
+                            bool sentViaSmartCard;
+                            if(devicePrescriptionsSentViaSmartCard.TryGetValue(interaction.EntityId,out sentViaSmartCard))
                             {
-                                if(val)
+                                if(sentViaSmartCard)
                                 {
                                     DeviceRxData deviceData = (DeviceRxData)interaction;
                                     _deviceRxDA.InsertPrescriptionHistory(deviceData.ID, PrescriptionTypes.SmartCardImport, System.Threading.Thread.CurrentPrincipal.Identity.Name);
@@ -301,8 +299,7 @@ namespace Encore.BL.Entity
                     patientFacade.AddInteraction(interactionData);
                     break;
                 default:
-                    EncoreException encoreException = new EncoreException("Error inserting interactions - Invalid interaction type");
-                    throw encoreException;
+                    throw new EncoreException("Error inserting interactions - Invalid interaction type");
             }
         }
 
@@ -371,8 +368,8 @@ namespace Encore.BL.Entity
                     break;
                 case InteractionTypes.ImportPatientPhoneIn:
                     userName = GetUserName(interactionData);
-                    PhoneInComplianceInteractionData PhonePatientTherapySummaryDataContainer = (PhoneInComplianceInteractionData)interactionData;
-                    _ptFacade.InsertPhoneInData(PhonePatientTherapySummaryDataContainer, userName);
+                    PhoneInComplianceInteractionData phoneInComplianceInteractionData = (PhoneInComplianceInteractionData)interactionData;
+                    _ptFacade.InsertPhoneInData(phoneInComplianceInteractionData, userName);
                     break;
                 case InteractionTypes.ImportPatientVIC:
                     ComplianceVICInteractionData complianceVICInteractionData = (ComplianceVICInteractionData)interactionData;
@@ -385,8 +382,7 @@ namespace Encore.BL.Entity
                     _ptFacade.InsertComplianceVIC90Data(complianceVIC90InteractionData, userName);
                     break;
                 default:
-                    EncoreException encoreException = new EncoreException("Error inserting interactions - Invalid interaction type : " + interactionData.InteractionType.ToString());
-                    throw encoreException;
+                    throw new EncoreException("Error inserting interactions - Invalid interaction type : " + interactionData.InteractionType.ToString());
             }
         }
 
@@ -395,8 +391,7 @@ namespace Encore.BL.Entity
             bool success = true;
             InteractionData interaction = null;
             EDIDCMappers.EntityMapping importEntityMap = null;
-            IDALTransaction dalTransaction;
-            dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");            
+            IDALTransaction dalTransaction = (IDALTransaction)DIContext.GetObject("DALTransaction");
             if (interactions != null && interactions.Count > 0)
             {
                 for (int i = 0; i < interactions.Count; i++)

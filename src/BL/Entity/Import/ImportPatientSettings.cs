@@ -15,7 +15,7 @@ namespace Encore.BL.Entity
         public ImportPatientSettings(IList<PatientDTSetting> patientSettings, Int32 patientID)
         {
             _appConfigFacade = AppConfigFacade.Factory();
-            _entitySettings = PopulatePatientsettings(patientID, patientSettings);           
+            _entitySettings = PopulatePatientSettings(patientID, patientSettings);           
         }
 
         public void Execute(int patientID)
@@ -34,7 +34,7 @@ namespace Encore.BL.Entity
             }
         }
 
-        private EntitySettings PopulatePatientsettings(int patientID, IList<PatientDTSetting> patientSettings)
+        private EntitySettings PopulatePatientSettings(int patientID, IList<PatientDTSetting> patientSettings)
         {            
             EntitySettings entitySettings= new EntitySettings();
             foreach(PatientDTSetting dto in patientSettings)

@@ -40,10 +40,10 @@ namespace Encore.BL.Entity
                     switch (this.AccessoryPrescriptionContainer.EDIDataSource)
                     {
                         case EDIDataSourceType.ECN18:
-                            this.MapEcnore18Precription();
+                            this.MapEncore18Prescription();
                             break;
                         case EDIDataSourceType.ECN21:
-                            this.MapEcnore21Precription();
+                            this.MapEncore21Prescription();
                             break;
                         default:
                             throw new EncoreException("Invalid EDIDataSourceType encountered");
@@ -59,21 +59,21 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Map Ecnore18 Accessory Prescription
         /// </summary>
-        private void MapEcnore18Precription()
+        private void MapEncore18Prescription()
         {
             this.AccessoryPrescriptionContainer.EquipmentType2 = this.MapEquipmentType(this.AccessoryPrescriptionContainer.EquipmentType);
             switch (this.AccessoryPrescriptionContainer.EquipmentType)
             {
                 case EDIDataContainers.EquipmentType.Mask:      
-                    this.InteractionBase = ((BusinessLogicObject<MaskPrescriptionData>)this.PopulateMaskPrecriptionBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<MaskPrescriptionData>)this.PopulateMaskPrescriptionBusinessObject()).Data;
                     break;
 
                 case EDIDataContainers.EquipmentType.Humidifier:
-                    this.InteractionBase = ((BusinessLogicObject<HumidifierPrescriptionData>)this.PopulateHumidiferBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<HumidifierPrescriptionData>)this.PopulateHumidifierBusinessObject()).Data;
                     break;
 
                 case EDIDataContainers.EquipmentType.Other:
-                    this.InteractionBase = ((BusinessLogicObject<AccessoryPrescriptionData>)this.PopulateAccessoryPresciptionBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<AccessoryPrescriptionData>)this.PopulateAccessoryPrescriptionBusinessObject()).Data;
                     break;
             }
         }
@@ -81,16 +81,16 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Map Ecnore21 Accessory Prescription
         /// </summary>
-        private void MapEcnore21Precription()
+        private void MapEncore21Prescription()
         {
             switch (this.AccessoryPrescriptionContainer.InteractionType2)
             {
                 case InteractionTypes.MaskPrescription:
-                    this.InteractionBase = ((BusinessLogicObject<MaskPrescriptionData>)this.PopulateMaskPrecriptionBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<MaskPrescriptionData>)this.PopulateMaskPrescriptionBusinessObject()).Data;
                     break;
 
                 case InteractionTypes.HumidifierPrescription:
-                    this.InteractionBase = ((BusinessLogicObject<HumidifierPrescriptionData>)this.PopulateHumidiferBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<HumidifierPrescriptionData>)this.PopulateHumidifierBusinessObject()).Data;
                     break;
 
                 case InteractionTypes.FilterPrescription:
@@ -98,7 +98,7 @@ namespace Encore.BL.Entity
                     break;
 
                 case InteractionTypes.ChinStrapPrescription:
-                    this.InteractionBase = ((BusinessLogicObject<AccessoryPrescriptionData>)this.PopulateAccessoryPresciptionBusinessObject()).Data;
+                    this.InteractionBase = ((BusinessLogicObject<AccessoryPrescriptionData>)this.PopulateAccessoryPrescriptionBusinessObject()).Data;
                     break;
             }
         }
@@ -106,7 +106,7 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Populate mask precription business object
         /// </summary>
-        private IMaskPrescription PopulateMaskPrecriptionBusinessObject()
+        private IMaskPrescription PopulateMaskPrescriptionBusinessObject()
         {
             EquipmentData equipmentData = null;
             IMaskPrescription maskPrescriptionBO = (IMaskPrescription)DIContext.GetObject("MaskPrescription");
@@ -153,7 +153,7 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Populate humidifier precription business object
         /// </summary>
-        private IHumidifierPrescription PopulateHumidiferBusinessObject()
+        private IHumidifierPrescription PopulateHumidifierBusinessObject()
         {
             EquipmentData equipmentData = null;
             IHumidifierPrescription humidifierPrescriptionBO = (IHumidifierPrescription)DIContext.GetObject("HumidifierPrescription");
@@ -200,7 +200,7 @@ namespace Encore.BL.Entity
         /// <summary>
         /// Populate accessory precription business object
         /// </summary>
-        private IAccessoryPrescription PopulateAccessoryPresciptionBusinessObject()
+        private IAccessoryPrescription PopulateAccessoryPrescriptionBusinessObject()
         {
             EquipmentData equipmentData = null;
             IAccessoryPrescription accessoryPrescriptionBO = (IAccessoryPrescription)DIContext.GetObject("AccessoryPrescription");

@@ -147,8 +147,7 @@ namespace Encore.BL.Entity
 			{
 				if( _interactionContainer != null && _interactionContainer.EntityId != null && _interactionContainer.EntityId.Length > 0 )
 				{
-					EDIDataSourceType dataSource = _interactionContainer.EDIDataSource;
-					if( dataSource == EDIDataSourceType.EP2x )
+					if( _interactionContainer.EDIDataSource == EDIDataSourceType.EP2x )
 					{
 						retVal = MapEP2XInteractions();
 					}

@@ -329,7 +329,7 @@ namespace Encore.BL.Entity
 			{
 				IPersonDataAccess iPersonDataAccess =
 					(IPersonDataAccess) Encore.DI.DIContext.GetObject("PersonDataAccess");
-				retval = iPersonDataAccess.GetPersonIDByGuid((System.Guid)_interactionContainer.CreatedBy);
+				retval = iPersonDataAccess.GetPersonIDByGuid(_interactionContainer.CreatedBy);
 			}
 
 		    return retval;

@@ -80,11 +80,11 @@ namespace Encore.BL.Entity
             {
                 if (_reminderContainer != null && _reminderContainer.EntityId!= null &&_reminderContainer.EntityId.Length > 0)
                 {
-                    Guid reminderguid = bulkImportFacade.GetImportEntityEncoreAnywhereGUID(companyId, EntityType.TreatmentObjective, _reminderContainer.EntityId);
+                    Guid reminderGuid = bulkImportFacade.GetImportEntityEncoreAnywhereGUID(companyId, EntityType.TreatmentObjective, _reminderContainer.EntityId);
                     _reminder = new Reminder();
-                    if (reminderguid != Guid.Empty)
+                    if (reminderGuid != Guid.Empty)
                     {
-                        _reminder.ReminderGUID = reminderguid;
+                        _reminder.ReminderGUID = reminderGuid;
                     }
                     else
                     {
@@ -122,8 +122,7 @@ namespace Encore.BL.Entity
 
         private int GetCreatedByID(Guid createdByUserGuid)
         {
-            int createdById = 0;     
-            createdById = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, EntityType.User, createdByUserGuid.ToString());
+            int createdById = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, EntityType.User, createdByUserGuid.ToString());
 
             if (createdById <= 0)
             {
@@ -133,8 +132,8 @@ namespace Encore.BL.Entity
             if (createdById <= 0)
             {
                 Log.LogWarning("Unable to find created by user id. Entity ID  : " + createdByUserGuid.ToString() + " Company ID : " + companyId);
-                UserFacade security = UserFacade.Factory();
-                createdById = security.GetClinicianIDByUser(userName);
+                UserFacade userFacade = UserFacade.Factory();
+                createdById = userFacade.GetClinicianIDByUser(userName);
             }
             return createdById;
         }
