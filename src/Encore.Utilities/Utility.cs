@@ -13,7 +13,7 @@ namespace Encore.Utilities
         /// </summary>
         public static DateTime ToUTCTime(DateTime time, double timeZoneOffsetHours)
         {
-            double ticks = (double)time.Ticks - timeZoneOffsetHours * TimeSpan.TicksPerHour;
+            double ticks = time.Ticks - timeZoneOffsetHours * TimeSpan.TicksPerHour;
             if (ticks <= DateTime.MinValue.Ticks)
             {
                 // An unset (minimum) time stays unset rather than falling off the calendar.

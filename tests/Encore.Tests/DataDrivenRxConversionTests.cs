@@ -4,6 +4,7 @@ using System.Linq;
 using Encore.BL;
 using Encore.BL.Entity;
 using Encore.DAL;
+using Encore.DataContainers.Prescription;
 using Encore.DataContainers.Security;
 using Encore.EDI.DataContainers;
 using Encore.EDI.DataContainers.Import;
@@ -47,7 +48,7 @@ namespace Encore.Tests
         {
             DevicePrescription3DT device = Prescription(new DevicePrescription3DT { Device = "REMstarPro", SerialNumber = "P-" + cpap, PrescribedBy = prescriber });
             device.Settings.Add(new DeviceRxSettingDT { SettingId = "CPAP", Value = cpap, ValueType = "Decimal" });
-            device.PrescriptionHistories.Add(new PrescriptionHistoryDT { PrescriptionType = 1, HistoryDate = new DateTime(2024, 4, 1), PerformedBy = "rt" });
+            device.PrescriptionHistories.Add(new PrescriptionHistoryDT { PrescriptionType = (int)PrescriptionTypes.New, HistoryDate = new DateTime(2024, 4, 1), PerformedBy = "rt" });
             return device;
         }
 

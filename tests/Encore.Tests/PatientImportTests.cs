@@ -5,6 +5,7 @@ using Encore.BL.Entity;
 using Encore.BulkImport;
 using Encore.DAL;
 using Encore.DataContainers.EDIBulkImport;
+using Encore.DataContainers.Entity;
 using Encore.DataContainers.Security;
 using Encore.DataContainers.Settings;
 using Encore.EDI.DataContainers;
@@ -201,7 +202,7 @@ namespace Encore.Tests
                 notes.Select(note => note.CreatedBy));
             Assert.Equal(notes[1].Guid, BulkImportFacade.Factory().GetImportEntityEncoreAnywhereGUID(identity.CompanyId, EntityType.Note, patient.Notes[1].EntityID));
 
-            Assert.Equal("88", Database.Scalar("SELECT Value FROM EntitySetting WHERE HierarchyLevel = 3 AND EntityId = @p0 AND DefinitionId = @p1",
+            Assert.Equal("88", Database.Scalar("SELECT Value FROM EntitySetting WHERE HierarchyLevel = " + (int)EntityHierarchyLevel.Patient + " AND EntityId = @p0 AND DefinitionId = @p1",
                 patientId, (int)SettingsDefinitionIDs.LowSaturationThreshold));
             Assert.Equal(new[] { new DateTime(2024, 1, 10), new DateTime(2024, 1, 11) },
                 Database.Query("SELECT Day FROM ExcludedDay WHERE PatientId = @p0 ORDER BY Day", reader => reader.GetDateTime(0), patientId));
@@ -218,7 +219,7 @@ namespace Encore.Tests
 
             int patientId = PatientId(Import(identity, 3, patient)[0].EAGuid);
 
-            Assert.Equal("85", Database.Scalar("SELECT Value FROM EntitySetting WHERE HierarchyLevel = 3 AND EntityId = @p0", patientId));
+            Assert.Equal("85", Database.Scalar("SELECT Value FROM EntitySetting WHERE HierarchyLevel = " + (int)EntityHierarchyLevel.Patient + " AND EntityId = @p0", patientId));
         }
 
         [Fact]

@@ -36,17 +36,15 @@ namespace Encore.Tests
             return new Equipment { EquipmentGUID = Guid.NewGuid(), EquipmentType = type, Description = description };
         }
 
-        // User, Clinician and ClinicalAssistant share these fields but no base type.
-        private static T Person<T>(T person, string firstName, string lastName, Guid officeGuid, string externalId)
+        private static T Person<T>(T person, string firstName, string lastName, Guid officeGuid, string externalId) where T : User
         {
-            dynamic fields = person;
-            fields.EntityId = Guid.NewGuid().ToString();
-            fields.FirstName = firstName;
-            fields.LastName = lastName;
-            fields.OfficeGuid = officeGuid;
-            fields.ExternalID = externalId;
-            fields.LastUpdate = new DateTime(2024, 3, 1);
-            fields.Active = true;
+            person.EntityId = Guid.NewGuid().ToString();
+            person.FirstName = firstName;
+            person.LastName = lastName;
+            person.OfficeGuid = officeGuid;
+            person.ExternalID = externalId;
+            person.LastUpdate = new DateTime(2024, 3, 1);
+            person.Active = true;
             return person;
         }
 

@@ -18,7 +18,7 @@ namespace Encore.BL.Entity
         #region Member Variable
 
         private IList<ReminderInteractionDT> _reminderInteractions;
-        private bool _allReminederInteractionsSucessfull;
+        private bool _allReminderInteractionsSuccessfull;
         private BulkImportFacade bulkImportFacade;
         private int companyId;
         private IEDIImportDataAccess _iEdiImportDataAccess;
@@ -70,7 +70,7 @@ namespace Encore.BL.Entity
 
         public bool AllReminderInteractionsSuccessfull
         {
-            get { return _allReminederInteractionsSucessfull; }
+            get { return _allReminderInteractionsSuccessfull; }
         }
         #endregion
 
@@ -92,7 +92,7 @@ namespace Encore.BL.Entity
         public void Execute()
         {
             //If one or more reminder interactions in the batch fail to save, the batch is marked as not successful.
-            _allReminederInteractionsSucessfull = true;
+            _allReminderInteractionsSuccessfull = true;
             EncoreIdentity encoreIdentity = (EncoreIdentity)System.Threading.Thread.CurrentPrincipal.Identity;
             foreach (ReminderInteractionDT reminderInteraction in ReminderInteractions)
             {
@@ -105,16 +105,16 @@ namespace Encore.BL.Entity
                                                                                        EntityType.Reminder,
                                                                                        reminderInteraction.ReminderGuid.ToString());
                     int createdById=GetCreatedByID(reminderInteraction);
-                    string iDispatchComputerUserName = GetUserName(createdById);
+                    string createdByUserName = GetUserName(createdById);
 
                     if (reminderInteractionId > 0 && reminderId>0)
                     {
-                        _iEdiImportDataAccess.AddReminderInteraction(reminderInteractionId, reminderId, iDispatchComputerUserName);
+                        _iEdiImportDataAccess.AddReminderInteraction(reminderInteractionId, reminderId, createdByUserName);
                     }
                     else
                     {
                         Log.LogError("Error adding reminder interaction - Unable to get reminder id or interaction id " + ErrorInformation.Get(encoreIdentity, EntityType.ReminderInteraction, reminderInteraction.InteractionGuid.ToString().Trim()), MethodInfo.GetCurrentMethod().DeclaringType);
-                        _allReminederInteractionsSucessfull = false;
+                        _allReminderInteractionsSuccessfull = false;
                     }
              
 
@@ -122,7 +122,7 @@ namespace Encore.BL.Entity
                 catch (System.Exception exception)
                 {
                     Log.LogError("Error adding reminder interaction - " + ErrorInformation.Get(encoreIdentity, EntityType.ReminderInteraction, reminderInteraction.InteractionGuid.ToString().Trim()), exception, exception.GetType());
-                    _allReminederInteractionsSucessfull = false;
+                    _allReminderInteractionsSuccessfull = false;
                 }
             }
         }
@@ -147,8 +147,7 @@ namespace Encore.BL.Entity
 
         private int GetCreatedByID(ReminderInteractionDT reminderInteraction)
         {
-            int createdById = 0;
-            createdById = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, EntityType.Patient, reminderInteraction.CreatedBy.ToString());
+            int createdById = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, EntityType.Patient, reminderInteraction.CreatedBy.ToString());
             if (createdById <= 0)
             {
                 createdById = bulkImportFacade.GetImportEntityEncoreAnywhereID(companyId, EntityType.User, reminderInteraction.CreatedBy.ToString());
