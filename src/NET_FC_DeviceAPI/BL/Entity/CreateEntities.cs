@@ -1039,10 +1039,10 @@ namespace Encore.BL.Entity
                 {
                     using (MemoryStream devDefFileMemoryStream = new MemoryStream(privateLabelDevice.DeviceFile))
                     {
-                        using (StreamReader devDexFile = new StreamReader(devDefFileMemoryStream))
+                        using (StreamReader devDefFile = new StreamReader(devDefFileMemoryStream))
                         {
                             //import the device
-                            importer.ImportDevice(devDexFile);
+                            importer.ImportDevice(devDefFile);
 
                         }
                     }
